@@ -1,0 +1,209 @@
+using ICSharpCode.SharpZipLib.Zip;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace AppUpdate
+{
+    public partial class Form1 : Form
+    {
+        public Form1()
+        {
+            InitializeComponent();
+            progressBar1.Value = 0;
+            progressBar1.Maximum = 100;
+            progressBar1.Step = 10;
+            timer1.Enabled = true;
+            timer1.Start();
+            Thread newThread = new Thread(new ThreadStart(Installer));
+            newThread.Start();
+
+        }
+
+        public bool UpdateAchieved = false;
+
+        public void Installer()
+        {
+            try
+            {
+                string str = string.Empty;
+                string settingIniPath = string.Empty;
+                string bbid = string.Empty;
+                string plusVersion = string.Empty;
+
+                settingIniPath = Application.StartupPath + @"\Setting.ini";
+                WriteLog.WriteLogMsg("setting路徑：" + settingIniPath);
+                IniFile configIni = new IniFile(settingIniPath);
+
+                bbid = configIni.IniReadValue("Setting", "bbid");
+                WriteLog.WriteLogMsg("本地版本号：" + bbid);
+                string registerCode = "";
+
+                registerCode = configIni.IniReadValue("Setting", "auth");
+
+                //创建token
+                PubCom.accessToken = getToken();
+                if (String.IsNullOrEmpty(PubCom.accessToken))
+                {
+                    MessageBox.Show("获取toekn失败，请联系管理员");
+                    Application.Exit();
+                }
+                string url = " https://api.vendor.example/cc/hardwarePlusInfo/hotelInfo?registerCode=" + registerCode;
+
+                str = HttpRequest.HttpGet(url);
+                //得到的字符串转化成Json对象
+                JObject jsonAll = JObject.Parse(str);
+                string code = jsonAll["code"].ToString();
+                if (code != "0")
+                {
+                    string installDir = string.Empty;
+                    installDir = Application.StartupPath;//安装目录 
+                    string plusEXE = string.Empty;
+                    plusEXE = Application.StartupPath + @"\PMSPlus.exe";//主程序
+                    if (File.Exists(plusEXE))
+                    {
+                        Process p = null;
+                        p = new System.Diagnostics.Process();
+
+                        p.StartInfo.WorkingDirectory = installDir;
+                        p.StartInfo.FileName = @"PMSPlus.exe";
+                        p.Start();
+                    }
+                    UpdateAchieved = true;
+                }
+
+                string url_bbid = string.Empty; //下载的安装包路径  
+                string saveFileName = string.Empty;//包存全路径
+                plusVersion = jsonAll["data"]["plusVersion"].ToString();
+
+                if (bbid != plusVersion)
+                {
+                    string settingIniPath1 = string.Empty;
+                    settingIniPath1 = Application.StartupPath + @"\Setting.ini";
+                    WriteLog.WriteLogMsg("setting路徑：" + settingIniPath1);
+                    IniFile configIni1 = new IniFile(settingIniPath1);
+                    url_bbid = "http://files.vendor.example/pms/plusMainProgram/" + plusVersion + "PMSPlus.zip";
+                    saveFileName = Application.StartupPath + @"\PMSPlus.zip";//安装目录技下载后保存文件
+                    DownFileHelper myDll = new DownFileHelper();
+                    string outStr = "";
+                    myDll.Download(url_bbid, saveFileName, out outStr);
+                    myDll.ZipToFile(Application.StartupPath + @"\PMSPlus.zip", Application.StartupPath, out outStr);
+
+                    configIni.IniWriteValue("Setting", "bbid", plusVersion);
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog.WriteLogMsg("升级程序异常：" + ex.Message+ "stack: " +ex.StackTrace);
+            }
+            finally
+            {
+                string installDir = string.Empty;
+                installDir = Application.StartupPath;//安装目录 
+                string plusEXE = string.Empty;
+                plusEXE = Application.StartupPath + @"\PMSPlus.exe";//主程序
+                if (File.Exists(plusEXE))
+                {
+                    Process p = null;
+                    p = new System.Diagnostics.Process();
+
+                    p.StartInfo.WorkingDirectory = installDir;
+                    p.StartInfo.FileName = @"PMSPlus.exe";
+                    p.Start();
+                }
+                UpdateAchieved = true;
+            }
+        }
+
+
+        public void writeBATFile(string path, string fileContent)
+        {
+            string BATFilePath = path;
+            StreamWriter swFromCSharp = System.IO.File.AppendText(path);
+            swFromCSharp.WriteLine(fileContent);
+            swFromCSharp.Close();
+        }
+
+        public void createBatFile(string filePath)
+        {
+            if (File.Exists(filePath))//如果存在删除
+            {
+                File.Delete(filePath);
+            }
+            if (!File.Exists(filePath))//创建新的bat文件
+            {
+                FileStream fs1 = new FileStream(filePath, FileMode.Create, FileAccess.Write);//创建写入文件，不存在则创建
+                fs1.Close();
+            }
+        }
+
+        public static string getToken()
+        {
+            string accessToken = string.Empty;
+            string cypher = string.Empty;
+            StringBuilder sb = new StringBuilder(HttpRequest.secretKey);
+            sb.Append(HttpRequest.trackingId).Append(HttpRequest.method).Append(HttpRequest.timestamp).Append(HttpRequest.version);
+            Byte[] buffer = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
+            string md5 = string.Empty;
+
+            MD5 MyMD5 = MD5.Create();
+            Byte[] outStr = MyMD5.ComputeHash(buffer);
+            md5 = Convert.ToBase64String(outStr); //经过base64加密后的字符串
+
+
+            string cypherUri = "/authorize/getToken";
+
+            string data = cypherUri + "\n" + "post" + "\n" + md5; //待签名的密文
+            cypher = encryption.HmacSHA256(HttpRequest.secretKey, data);//签名的密文
+
+            string postPara = "";
+            string httpurl = " https://api.vendor.example/cc/authorize/getToken";
+            postPara = "{\"clientId\":\"YOUR_CLIENT_ID\",\"clientSecret\":\"YOUR_CLIENT_SECRET\",\"trackingId\":\"" + HttpRequest.trackingId + "\",\"signature\":\"" + cypher + "\",\"timestamp\":\"" + HttpRequest.timestamp.ToString() + "\",\"version\":\"" + HttpRequest.version + "\"}";
+
+            String retStr = "";
+
+            retStr = HttpRequest.HttpPostFrom(httpurl, postPara);
+            Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(retStr));
+            JObject jsonAll = (JObject)Newtonsoft.Json.Linq.JToken.ReadFrom(reader);
+            string code = jsonAll["code"].ToString();
+            if (code == "200")
+            {
+                JToken jsonDATA = jsonAll["data"];
+                accessToken = jsonDATA["accessToken"].ToString();
+                return accessToken;
+            }
+            else
+            {
+                return "";
+            }
+
+
+        }
+
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            if (progressBar1.Value < progressBar1.Maximum - 10)
+            {
+                progressBar1.Value += progressBar1.Step;
+            }
+            if (UpdateAchieved)
+            {
+                Close();
+                progressBar1.Value = 100;
+                timer1.Stop();
+            }
+        }
+
+        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            timer1.Stop();
+            timer1.Enabled = false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace IdJinlun
+{
+    /// <summary>
+    /// This type has no members.
+    /// </summary>
+    public class IdCardMessageDto
+    {
+    }
+}

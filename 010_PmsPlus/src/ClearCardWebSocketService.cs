@@ -1,0 +1,203 @@
+using System;
+using System.Runtime.InteropServices;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Collections;
+using System.IO;
+
+namespace PmsPlus
+{
+    class ClearCardWebSocketService : Service
+    {
+        public Hashtable lockerParamInfo;
+        private ProxyObject proxyObj;
+        private object[] objArray_Parameter;
+        public ResponseInfo response;
+        private IniFile m_ObjIniFile = null;//初始化ini文件
+        private IniFile m_ObjIniFileLock = null;//初始化ini文件
+        private object objResult = null;
+        [DllImport("msvcr70.dll", EntryPoint = "_controlfp", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int _controlfp(int n, int mask);
+
+        public override ResponseInfo OnTextFrame(string text)
+        {
+            response = new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
+            
+            // 初始化ini
+            if (m_ObjIniFile == null)
+            {
+                string settingPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "Setting.ini";
+                string lockerPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Lock\lock.ini";
+                m_ObjIniFile = new IniFile(settingPath);
+                m_ObjIniFileLock = new IniFile(lockerPath);
+            }
+
+            string strReceive = string.Empty;
+            WriteLog.WriteLogMsg("接收数据：" + text);
+            JObject jObject_Receive = (JObject)JToken.ReadFrom(new JsonTextReader(new StringReader(text)));
+
+            string strLockBeginTime = string.Empty;
+            string strLockEndTime = string.Empty;
+            string strRoomNumber = string.Empty;
+            string strPhone = string.Empty;
+
+            // 锁类型
+            if (string.IsNullOrEmpty(PubCom.CurrentLockType))
+            {
+                PubCom.CurrentLockType = m_ObjIniFile.IniReadValue("Setting", "CurrentLockType");
+                WriteLog.WriteLogMsg("锁实现名称：" + PubCom.CurrentLockType);
+            }
+            strLockBeginTime = "0";
+            strRoomNumber = jObject_Receive["RoomNumber"].ToString();
+            strLockEndTime = "0";
+            strPhone = "0";
+            //格式化参数
+            strReceive = "{\"Obj\":\"" + "lock" + "\"" + ",\"LockType\":\"" + PubCom.CurrentLockType + "\",\"Fun\":\"cancelcard\"" + ",\"Room_Data\":{ \"FloorNo\":\"" + strLockBeginTime + "\",\"RoomNo\":\"" + strRoomNumber + "\",\"Stime\":\"" + strLockEndTime + "\"," + "\"Etime\":\"" + strPhone + "\",\"ArrSdate\":\"" + strLockEndTime + "\"}}";
+
+            WriteLog.WriteLogMsg("读卡测试");
+            WriteLog.WriteLogMsg("接收到的json数据：" + strReceive);
+            JObject jObjectParam = (JObject)JToken.ReadFrom(new JsonTextReader(new StringReader(strReceive)));
+
+            if (jObjectParam["Fun"].ToString() == "cancelcard")
+            {
+                WriteLog.WriteLogMsg("创建类实例：" + PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType);
+                string strResult = string.Empty;
+                int gFlag = Convert.ToInt32(m_ObjIniFile.IniReadValue("Setting", "gFlag"));
+                int isInit = Convert.ToInt32(m_ObjIniFile.IniReadValue("Setting", "isInit"));
+
+                // 判断是否使用御锁2.0（兼容老版锁）
+                if (PubCom.LockType == -1)
+                {
+                    PubCom.LockType = Convert.ToInt32(m_ObjIniFile.IniReadValue("Setting", "LockType"));
+                }
+                if (PubCom.LockType == 0)
+                { 
+                    Variant adoStream = Variant.CreateInstance(Activator.CreateInstance(Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType)));
+
+                    if (gFlag == 1 && isInit == 0)
+                    {
+                        objResult = adoStream.InvokeMethod("init", new Object[] { strReceive });
+                        strResult = objResult.ToString();
+                        if (!strResult.Contains("0"))
+                        {
+                            response.errcode = ErrorCodeConstant.INITDEVICERROR;
+                            response.errmsg = "初始化失败";
+                        }
+                        else
+                        {
+                            m_ObjIniFile.IniWriteValue("Setting", "isInit", "1");
+                        }
+                    }
+                    objResult = adoStream.InvokeMethod("CancelCard", new Object[] { strReceive });
+                    strResult = objResult.ToString();
+                }
+                // 新版御锁二代
+                else
+                {
+                    strResult = ProxyObjectNew.ExcuteInvoke("CancelCard", strReceive);
+                    if (strResult == ErrorCodeConstant.INITDEVICERROR)
+                    {
+                        response.errcode = ErrorCodeConstant.INITDEVICERROR;
+                        response.errmsg = "动态库加载失败";
+                        return response;
+                    }
+                }
+
+                JObject jObjectResult = (JObject)JToken.ReadFrom(new JsonTextReader(new StringReader(strResult)));
+                string code = string.Empty;
+                string msg = string.Empty;
+                string lockNo = string.Empty;
+                code = jObjectResult["code"].ToString();
+                msg = jObjectResult["msg"].ToString();
+                lockNo = jObjectResult["lockNo"].ToString().Trim();
+                if (code == "0")
+                {
+                    response.data = "{\"lockNum\":\"" + lockNo + "\",\"serialNum\":\"" + lockNo + "\"}";
+                }
+                else
+                {
+                    response.errcode = ErrorCodeConstant.CLEARCARDERROR;
+                    response.errmsg = msg;
+                }
+                UploadLog.UploadMsg("清卡调用成功：code:" + code + "msg:" + msg + "lockNo:" + lockNo, UploadLog.logType.lockReadLog, UploadLog.logBussinessType.clearCard, lockNo == "000" ? "1" : lockNo, 0);
+            }
+            return response;
+        }
+
+        public bool InitParam(string paramStr, out ResponseInfo response)
+        {
+            response = new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
+            try
+            {
+                lockerParamInfo = JsonConvert.DeserializeObject<Hashtable>(paramStr);
+
+                //判断是否有空参数
+                if (lockerParamInfo.ContainsValue(null))
+                {
+                    throw new ArgumentNullException();
+                }
+
+                string absolutePath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+                string dllFilePath = absolutePath + "LockReader\\" + lockerParamInfo["LockInterfaceCode"] + @"\" + lockerParamInfo["LockInterfaceCode"] + ".dll";
+                string lockReaderPath = Path.GetFullPath(absolutePath + "LockReader\\");
+                if (!Path.GetFullPath(dllFilePath).StartsWith(lockReaderPath, StringComparison.OrdinalIgnoreCase))
+                {
+                    response.errcode = ErrorCodeConstant.INITPARAMERROR;
+                    response.errmsg = "接口文件不存在，请检查或重新下载";
+                    return false;
+                }
+
+                objArray_Parameter = new Object[] { lockerParamInfo, cardData };
+                proxyObj = new ProxyObject();
+                string result = proxyObj.LoadAssembly(dllFilePath);
+                if (result != Service.Success)
+                {
+                    response.errcode = ErrorCodeConstant.INITPARAMERROR;
+                    response.errmsg = result;
+                    return false;
+                }
+                return true;
+            }
+            catch (ArgumentNullException ex)
+            {
+                response.errcode = ErrorCodeConstant.INITPARAMERROR;
+                response.errmsg = ex.Message;
+                return false;
+            }
+            catch (Exception ex1)
+            {
+                response.errcode = ErrorCodeConstant.INITPARAMERROR;
+                response.errmsg = (ex1.InnerException ?? ex1).Message;
+                return false;
+            }
+        }
+
+        public string InitData()
+        {
+            string resultStr = proxyObj.Invoke("InitDevice", objArray_Parameter);
+            if (resultStr.Contains(Service.Success))
+            {
+                cardData = (string)objArray_Parameter[1];
+            }
+            return resultStr;
+        }
+
+        private string DestroyData()
+        {
+            string resultStr = proxyObj.Invoke("DisposeDevice", objArray_Parameter);
+            if (string.IsNullOrWhiteSpace(resultStr))
+            {
+                resultStr = Service.Success;
+            }
+            return resultStr;
+        }
+
+
+        private static void ResetFPCR()
+        {
+            _controlfp(0x9001F, 0xFFFFF);
+        }
+
+        private string cardData = "";
+    }
+}

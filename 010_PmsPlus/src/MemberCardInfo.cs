@@ -1,0 +1,7 @@
+namespace PmsPlus
+{
+    class MemberCardInfo
+    {
+        public string cardNo { get; set; }
+    }
+}

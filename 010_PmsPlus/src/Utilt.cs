@@ -1,0 +1,288 @@
+using Fleck;
+using log4net;
+using Newtonsoft.Json;
+using PmsPlus.mainService;
+using System;
+using System.Windows;
+using System.Timers;
+using System.Collections.Generic;
+using System.Windows.Controls;
+ 
+using System.Net;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+
+namespace  PmsPlus
+{
+    /// <summary>
+    /// 电脑锁自动升级dll文件
+    /// </summary>
+    class Com
+    {
+        public static List<string> fileList= new List<string>();
+    }
+
+    public class DownFileHelper
+    {
+
+
+        #region Http方式下载文件
+        /// <summary>
+        /// Http方式下载文件
+        /// </summary>
+        /// <param name="url">文件下载路径</param>
+        /// <param name="localfile">本地保存路径</param>
+        /// <returns></returns>
+
+        public bool Download(string url, string localfile, out string message)
+        {
+            message = string.Empty;
+            bool flag = false;//标记是否下载成功  
+            long startPosition = 0;     // 上次下载的文件起始位置  
+            FileStream writeStream;     // 写入本地文件流  
+            string upD = GetInfo(url);
+            if (upD == "无法检测" || Convert.ToDouble(upD) <= 0)
+            {
+                message = "远程文件不存在";
+                MessageBoxZ.MessageBox(message);
+                return false;
+            }
+            // 判断要下载的文件是否存在  
+            if (File.Exists(localfile))
+            {
+                File.Delete(localfile);
+                writeStream = new FileStream(localfile, FileMode.Create);//打开本地文件  
+                startPosition = 0;
+            }
+            else
+            {
+                writeStream = new FileStream(localfile, FileMode.Create);//打开本地文件  
+                startPosition = 0;
+            }
+            try
+            {
+
+                HttpWebRequest myRequest = (HttpWebRequest)HttpWebRequest.Create(url);
+                if (startPosition > 0)
+                {
+                    myRequest.AddRange((int)startPosition);//设置Range值,定义远程文件读取位置    
+                }
+
+                Stream readStream = myRequest.GetResponse().GetResponseStream();
+
+                byte[] btArray = new byte[512];//缓冲区   
+                int contentSize = readStream.Read(btArray, 0, btArray.Length);//循环取缓冲区中的数据到流里      
+                while (contentSize > 0)
+                {
+                    writeStream.Write(btArray, 0, contentSize);//写入本地文件  
+                    contentSize = readStream.Read(btArray, 0, btArray.Length);//循环取流中数据到缓冲区      
+                }
+                writeStream.Close();//关闭文件流,释放资源      
+                readStream.Close();
+                flag = true;
+            }
+            catch (Exception err)
+            {
+                writeStream.Close();
+                Trace.Write("Http方式下载文件失败：" + err.Message);
+                message = "下载数据文件失败：" + err.Message;
+                MessageBoxZ.MessageBox(message);
+                flag = false;
+            }
+
+            return flag;
+        }
+        #endregion
+
+      
+        #region 得到文件长度
+        /// <summary>
+        /// 得到文件长度
+        /// </summary>
+        /// <param name="URL"></param>
+        /// <returns></returns>
+        public string GetInfo(string URL)
+        {
+            string info = "";
+            long Length = 0;
+            if (URL.ToLower().StartsWith("https://") || URL.ToLower().StartsWith("http://"))
+            {
+                HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(URL);
+                myRequest.MaximumAutomaticRedirections = 4;
+                myRequest.MaximumResponseHeadersLength = 4;
+                myRequest.Credentials = CredentialCache.DefaultCredentials;
+                HttpWebResponse myReponse = (HttpWebResponse)myRequest.GetResponse();
+                Length = myReponse.ContentLength;
+                myReponse.Close();
+                info += (GetSize(Length));
+            }
+            else if (URL.ToLower().StartsWith("ftp://"))
+            {
+                FtpWebRequest myRequest = (FtpWebRequest)WebRequest.Create(URL);
+                myRequest.Method = "SIZE";
+                myRequest.UseBinary = true;
+                FtpWebResponse myReponse = (FtpWebResponse)myRequest.GetResponse();
+                Stream myStream = myReponse.GetResponseStream();
+                Length = myReponse.ContentLength;
+                myStream.Close();
+                myReponse.Close();
+                info += (GetSize(Length));
+            }
+            else
+            {
+                info += ("无法检测");
+            }
+
+            return info;
+        }
+        #endregion
+
+        #region 文件大小换算
+        /// <summary>
+        /// 文件大小换算
+        /// </summary>
+        /// <param name="L"></param>
+        /// <returns></returns>
+        public string GetSize(long L)
+        {
+            float length;
+            if (L >= 1024L * 1024 * 1024)
+            {
+                length = L / (1.0f * 1024 * 1024 * 1024);
+            }
+            else if (L >= 1024 * 1024)
+            {
+                length = L / (1.0f * 1024 * 1024);
+            }
+            else
+            {
+                length = L / (1.0f * 1024);
+            }
+            return length.ToString("0.00");
+        }
+        #endregion
+
+        #region 从Http头得到文件大小
+        /// <summary>
+        /// 从Http头得到文件大小
+        /// </summary>
+        /// <param name="url"></param>
+        /// <returns></returns>
+        private long GetHttpLength(string url)
+        {
+            long length = 0;
+            try
+            {
+                HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(url);
+                HttpWebResponse myRes = (HttpWebResponse)myReq.GetResponse();
+                if (myRes.StatusCode == HttpStatusCode.OK)
+                {
+                    length = myRes.ContentLength;
+                }
+                myRes.Close();
+                return length;
+            }
+            catch (Exception err)
+            {
+                Trace.Write("从文件头得到远程文件的长度出现错误：" + err.Message);
+                return length;
+            }
+        }
+        #endregion
+
+        public bool ZipToFile(string zipName, string fileDirName, out string message)
+        {
+            message = string.Empty;
+            try
+            {
+                ZipInputStream s = new ZipInputStream(System.IO.File.Open(zipName.Trim(), System.IO.FileMode.Open, System.IO.FileAccess.Read));
+                ZipEntry theEntry;
+                string paths = " ";
+                while ((theEntry = s.GetNextEntry()) != null)
+                {
+                    string filePath = fileDirName;//定义解压路径    
+                    string rootDir = fileDirName;
+                    paths = Path.GetDirectoryName(theEntry.Name);
+
+
+
+                    string fileName = Path.GetFileName(theEntry.Name);
+
+                    if (!string.IsNullOrEmpty(fileName))
+                    {
+                        if (string.IsNullOrEmpty(paths))
+                        {
+                            if (!Directory.Exists(filePath))
+                            {
+                                 Directory.CreateDirectory(filePath);
+                            }
+                        }
+                        else
+                        {
+                            filePath = filePath + "\\" + paths;
+                            if ((filePath).Contains("\\Package"))
+                            {
+                                filePath = filePath.Replace("\\Package", "");
+                                rootDir = fileDirName.Replace("\\Package", "");
+                            }
+
+                            if (!IsInsideFolder(rootDir, filePath + "\\" + fileName))
+                            {
+                                continue;
+                            }
+
+                            if (!Directory.Exists(filePath))
+                            {
+                                Directory.CreateDirectory(filePath);
+                            }
+                        }
+
+                        if (fileName != String.Empty && !fileName.Contains("Setting"))
+                        {
+                            //创建输出文件
+                            FileStream streamWriter = File.Create(filePath + "\\" + fileName);
+                            int size = 2048;
+                            byte[] data = new byte[2048];
+                            while (true)
+                            {
+                                if (theEntry.Size == 0)
+                                {
+                                    break;
+                                }
+                                size = s.Read(data, 0, data.Length);
+                                if (size > 0)
+                                {
+                                    streamWriter.Write(data, 0, size);
+                                }
+                                else
+                                {
+                                    break;
+                                }
+                            }
+                            streamWriter.Close();
+                        }
+
+                    }
+                }
+                s.Close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Trace.Write("解压过程出现异常：" + ex.Message);
+                message = "解压过程出现异常：" + ex.Message;
+                return false;
+            }
+        }
+
+        private static bool IsInsideFolder(string baseDir, string target)
+        {
+            string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "\\" : baseDir).TrimEnd('\\') + "\\";
+            return Path.GetFullPath(target).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+
+}

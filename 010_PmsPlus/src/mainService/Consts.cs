@@ -1,0 +1,26 @@
+namespace PmsPlus.mainService
+{
+    public static class Consts
+    {
+        public const string LockIni = "lock.ini";
+        public const string LockInfoSection = "lockinfo";
+        public const string LockStoreDir = "LockReader";
+        public const string ReadCard = "ReadCard"; // 读卡方法
+        public const string MakeCard = "MakeCard";// 制卡方法
+        public const string CancelCard = "CancelCard"; //销卡
+        public const string MELREVIOReadLockCard = "ReadLockCard"; //读卡
+        public const string MELREVIOMakeLockCard = "MakeLockCard"; //写卡
+        public const string MELREVIOClearLockCard = "ClearLockCard";//销卡
+
+        //下面为webservice接口地址
+        //正式上线地址
+         public static string BaseURL = "https://open.cloudservice.example/cc/";
+           public static string GetTokenURL = BaseURL + "authorize/getToken";
+           public static string PostLogURL = BaseURL + "hardwarePlusInfo/addPlusLog";
+           public static string GetHotelLockSetInfoURL = BaseURL + "hardwarePlusInfo/lockSetInfo?registerCode=";
+           public static string GetHotelInfoURL = BaseURL + "hardwarePlusInfo/hotelInfo?registerCode=";
+           public static string GetHardWareInterfaceURL = BaseURL + "hardwarePlusInfo/hardWareInterface?interfaceName=";
+        public static string UI_LockMatch = "门锁匹配";
+        public static string AutoUpdateExe = "AppUpdate.exe";
+    }
+}

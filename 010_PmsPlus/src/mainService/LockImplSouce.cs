@@ -1,0 +1,10 @@
+namespace PmsPlus.mainService
+{
+    public enum LockImplSouce
+    {
+        ZZ = 0,
+        MELREVIO = 1,
+        YZG = 2,
+        MELREVIO_2016 = 3
+    }
+}
