@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 
 using Comm;
@@ -63,6 +64,7 @@ namespace FensaZa
                             hashTable.Add("Birthday", dt);
                             hashTable.Add("Address", GetPeopleAddress());
                             hashTable.Add("Photo", byteInfo);
+                            hashTable.Add("Nation", Nations.InitNation().Where(x => x.Nation == GetPeopleNation().Trim() + "族").First().NationId);
                             ht = hashTable;
 
                             // The port is closed before returning so the next call can open it
@@ -106,26 +108,7 @@ namespace FensaZa
         /// <returns></returns>
         public int ModeByHardface(string port)
         {
-            int aa = 1;
-            switch (port)
-            {
-                case "COM1":
-                    aa = 1;
-                    break;
-                case "COM2":
-                    aa = 2;
-                    break;
-                case "COM3":
-                    aa = 3;
-                    break;
-                case "COM4":
-                    aa = 4;
-                    break;
-                default:
-                    aa = 1001;
-                    break;
-            }
-            return aa;
+            return new Idport().ModeByHardface(ShengTypes.Eb509, port);
         }
 
         private static string GetName()

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 
@@ -27,10 +28,11 @@ namespace IdXingZhongxing
             int iModel = m_input.ModeByHardface(Comm.ShengTypes.m_port, port);
 
             int iLen = Marshal.SizeOf(typeof(Comm.IXinZhongXin.IDCardData));
-            // Allocates unmanaged memory the size of IDCardData and lays out an initial copy of
-            // the structure; every string field is first set to empty before being marshalled
-            // back.
+            // Allocates unmanaged memory the size of IDCardData, zeroed, and lays out an initial
+            // copy of the structure; every string field is first set to empty before being
+            // marshalled back.
             IntPtr buffer = Marshal.AllocHGlobal(iLen);
+            Marshal.Copy(new byte[iLen], 0, buffer, iLen);
             Comm.IXinZhongXin.IDCardData info = (Comm.IXinZhongXin.IDCardData)Marshal.PtrToStructure(buffer, typeof(Comm.IXinZhongXin.IDCardData));
             //初始化内存
             string strInit = "";
@@ -114,6 +116,7 @@ namespace IdXingZhongxing
                 htLocalError.Add("Birthday", bornTime);
                 htLocalError.Add("Address", info.Address.Trim());
                 htLocalError.Add("Photo", bytePhotos);
+                htLocalError.Add("Nation", Comm.Nations.InitNation().Where(x => x.Nation == info.Nation.Trim() + "族").First().NationId);
 
                 ht = htLocalError;
                 // On success the port is closed and the SAM reset, the same cleanup the catch

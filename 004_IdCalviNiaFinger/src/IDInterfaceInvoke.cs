@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Collections;
 using System.IO;
@@ -70,9 +71,9 @@ namespace IdCalviNiaFinger
                                 File.Delete(pathPhoto);
 
                             }
-                            // wx.txt is read line by line in a fixed order: name, sex, a skipped
-                            // line, birth date, address, card number. Reordering these reads
-                            // shifts every field.
+                            // wx.txt is read line by line in a fixed order: name, sex, nation,
+                            // birth date, address, card number. Reordering these reads shifts
+                            // every field.
                             table.Add("Name", wx.ReadLine());
                             short sx =0;
                             // Sex is stored as a short, 1 for "男" and 0 for any other text,
@@ -80,7 +81,8 @@ namespace IdCalviNiaFinger
                             if (wx.ReadLine() == "男") sx = 1; else sx = 0;
                             table.Add("Sex", sx);
 
-                            wx.ReadLine();
+                            string nation = wx.ReadLine();
+                            table.Add("Nation", Nations.InitNation().Where(x => x.Nation == nation.Trim() + "族").First().NationId);
                             // Mode 1 turns "yyyyMMdd" into "yyyy-MM-dd", for example "19900512"
                             // into "1990-05-12". A line shorter than 8 characters gives "", and
                             // Convert.ToDateTime then throws.

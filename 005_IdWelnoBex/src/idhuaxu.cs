@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;  
+using Comm;
 namespace IdWelnoBex
 {
 	#region dumpcard

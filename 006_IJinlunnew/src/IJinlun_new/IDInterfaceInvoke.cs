@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Configuration;
 using System.Xml.Serialization;
+using Comm;
 
 namespace IJinlun_new
 {

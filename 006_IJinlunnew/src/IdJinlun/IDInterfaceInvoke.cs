@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Text;
 using log4net;
+using IJinlun = IJinlun_new.IJinlun;
 using System.IO;
 using Comm;
 

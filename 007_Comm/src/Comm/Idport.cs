@@ -1,0 +1,48 @@
+namespace Comm
+{
+    /// <summary>
+    /// 读卡器类型
+    /// </summary>
+    public enum ShengTypes
+    {
+        Eb509,
+        m_port,
+        Jinlun
+    }
+
+    /// <summary>
+    /// 读卡器端口换算
+    /// </summary>
+    public class Idport
+    {
+        /// <summary>
+        /// 获取端口号
+        /// </summary>
+        /// <param name="type">读卡器类型</param>
+        /// <param name="port">端口</param>
+        /// <returns>COM1..COM4 give 1..4, any other port (USB) 1001</returns>
+        public int ModeByHardface(ShengTypes type, string port)
+        {
+            int aa = 1;
+            switch (port)
+            {
+                case "COM1":
+                    aa = 1;
+                    break;
+                case "COM2":
+                    aa = 2;
+                    break;
+                case "COM3":
+                    aa = 3;
+                    break;
+                case "COM4":
+                    aa = 4;
+                    break;
+                default:
+                    aa = 1001;
+                    break;
+            }
+            return aa;
+        }
+    }
+}
