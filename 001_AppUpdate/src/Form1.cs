@@ -145,45 +145,7 @@ namespace AppUpdate
 
         public static string getToken()
         {
-            string accessToken = string.Empty;
-            string cypher = string.Empty;
-            StringBuilder sb = new StringBuilder(HttpRequest.secretKey);
-            sb.Append(HttpRequest.trackingId).Append(HttpRequest.method).Append(HttpRequest.timestamp).Append(HttpRequest.version);
-            Byte[] buffer = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
-            string md5 = string.Empty;
-
-            MD5 MyMD5 = MD5.Create();
-            Byte[] outStr = MyMD5.ComputeHash(buffer);
-            md5 = Convert.ToBase64String(outStr); //经过base64加密后的字符串
-
-
-            string cypherUri = "/authorize/getToken";
-
-            string data = cypherUri + "\n" + "post" + "\n" + md5; //待签名的密文
-            cypher = encryption.HmacSHA256(HttpRequest.secretKey, data);//签名的密文
-
-            string postPara = "";
-            string httpurl = " https://api.vendor.example/cc/authorize/getToken";
-            postPara = "{\"clientId\":\"YOUR_CLIENT_ID\",\"clientSecret\":\"YOUR_CLIENT_SECRET\",\"trackingId\":\"" + HttpRequest.trackingId + "\",\"signature\":\"" + cypher + "\",\"timestamp\":\"" + HttpRequest.timestamp.ToString() + "\",\"version\":\"" + HttpRequest.version + "\"}";
-
-            String retStr = "";
-
-            retStr = HttpRequest.HttpPostFrom(httpurl, postPara);
-            Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(retStr));
-            JObject jsonAll = (JObject)Newtonsoft.Json.Linq.JToken.ReadFrom(reader);
-            string code = jsonAll["code"].ToString();
-            if (code == "200")
-            {
-                JToken jsonDATA = jsonAll["data"];
-                accessToken = jsonDATA["accessToken"].ToString();
-                return accessToken;
-            }
-            else
-            {
-                return "";
-            }
-
-
+            return HttpRequest.GetToken(" https://api.vendor.example/cc/authorize/getToken");
         }
 
         private void timer1_Tick(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using Comm;
 using System;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using Comm;
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
@@ -166,7 +167,7 @@ namespace PmsPlus
                 }
 
                 // When the card number is "000" the log is keyed as "1" instead.
-                UploadLog.UploadMsg("读卡调用成功：code:" + resCode + "msg:" + msg + "lockNo:" + cardNum, UploadLog.logType.lockReadLog, UploadLog.logBussinessType.readCard, cardNum == "000" ? "1" : cardNum);
+                UploadLog.UploadMsg("读卡调用成功：code:" + resCode + "msg:" + msg + "lockNo:" + cardNum, UploadLog.logType.lockReadLog, UploadLog.logBussinessType.readCard, cardNum == "000" ? "1" : cardNum, 0);
 
             }
             return response;

@@ -26,7 +26,7 @@ namespace PmsPlus
             return JsonConvert.SerializeObject(this);
         }
 
-        public ResponseInfo SetProperty(string errcode, string errmsg, string data)
+        public ResponseInfo SetProperty(string errcode, string errmsg, string data = "")
         {
             this.errcode = errcode;
             this.errmsg = errmsg;

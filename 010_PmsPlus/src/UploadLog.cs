@@ -1,3 +1,4 @@
+using Comm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PmsPlus.mainService;

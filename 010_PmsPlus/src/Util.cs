@@ -215,44 +215,7 @@ namespace PmsPlus
         /// <returns></returns>
         public static string HttpPostFrom(string url, string data)
         {
-            string responseStr = "";
-            try
-            {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-               
-                request.Method = "POST";
-                request.AllowAutoRedirect = true;
-                request.Timeout = 20000;
-                request.ContentType = "application/x-www-form-urlencoded";
-
-                string postData = data;
-                byte[] byteData = Encoding.Default.GetBytes(postData);
-                request.ContentLength = byteData.Length;
-                
-                using (Stream stm = request.GetRequestStream())
-                {
-                    stm.Write(byteData, 0, byteData.Length);
-                    stm.Close();
-                }
-
-
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                Stream stream = response.GetResponseStream();
-                //在此处读响应体数据，返回的字符串
-                using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
-                {
-                    responseStr = streamReader.ReadToEnd();
-                    stream.Close();
-                }
-                response.Close();
-            }
-            catch (Exception ex)////报错时返回""
-            {
-                WriteLog.WriteLogMsg("HttpPostFrom url:" + url +"  data: "+ data);
-                WriteLog.WriteLogMsg("HttpPostFrom error:" + ex.Message  + "StackTrace:"+ ex.StackTrace);
-            }
-            return responseStr;
+            return HttpRequest.HttpPostFrom(url, data);
         }
         #endregion
 

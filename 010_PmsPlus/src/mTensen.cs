@@ -1,3 +1,4 @@
+using Comm;
 using System;
 using PmsPlus;
 using System.Security;

@@ -14,7 +14,8 @@ namespace PmsPlus.mainService
 
         //下面为webservice接口地址
         //正式上线地址
-         public static string BaseURL = "https://open.cloudservice.example/cc/";
+         // Setting.ini [Setting] BaseURL, when set, points the program at another server.
+         public static string BaseURL = SettingOr("BaseURL", "https://open.cloudservice.example/cc/");
            public static string GetTokenURL = BaseURL + "authorize/getToken";
            public static string PostLogURL = BaseURL + "hardwarePlusInfo/addPlusLog";
            public static string GetHotelLockSetInfoURL = BaseURL + "hardwarePlusInfo/lockSetInfo?registerCode=";
@@ -22,5 +23,11 @@ namespace PmsPlus.mainService
            public static string GetHardWareInterfaceURL = BaseURL + "hardwarePlusInfo/hardWareInterface?interfaceName=";
         public static string UI_LockMatch = "门锁匹配";
         public static string AutoUpdateExe = "AppUpdate.exe";
+
+        private static string SettingOr(string key, string defaultValue)
+        {
+            string value = new Comm.IniFile(System.AppDomain.CurrentDomain.BaseDirectory + "Setting.ini").IniReadValue("Setting", key);
+            return value == "" ? defaultValue : value;
+        }
     }
 }

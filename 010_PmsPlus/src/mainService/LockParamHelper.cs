@@ -1,3 +1,4 @@
+using Comm;
 using log4net;
 using System;
 using System.Collections;

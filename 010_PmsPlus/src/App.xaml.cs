@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PmsPlus
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using Newtonsoft.Json.Linq;
+using PmsPlus;
+using PmsPlus.mainService;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>PMSPlus's websocket server and readIDCard through the reader plug-ins; the authorize check.</summary>
+    [Collection("card")]
+    public class PmsPlusServerTests
+    {
+        [Fact]
+        public void ReadIDCardThroughTheServer()
+        {
+            InDomain.Run(() =>
+            {
+                Card.Put("", "回");
+                var answer = JObject.Parse(Pms.Send("readIDCard", "{\"cardType\":\"FensaZa\",\"port\":\"USB\"}"));
+                Assert.Equal("0", (string)answer["errcode"]);
+                Assert.Equal("张三", (string)answer["data"]["name"]);
+                Assert.Equal(1, (int)answer["data"]["sex"]);
+                Assert.Equal("110101199005211234", (string)answer["data"]["certNo"]);
+                Assert.Equal(new DateTime(1990, 5, 21), (DateTime)answer["data"]["birthday"]);
+                Assert.Equal("北京市东城区一号", (string)answer["data"]["address"]);
+                Assert.Equal("3", (string)answer["data"]["nation"]);
+                Assert.NotEmpty((string)answer["data"]["photo"]);
+                answer = JObject.Parse(Pms.Send("unknown", "{}"));
+                Assert.Equal("500", (string)answer["errcode"]);
+                Assert.Equal("操作类型错误", (string)answer["errmsg"]);
+            });
+        }
+
+        [Theory]
+        [InlineData("IdXingZhongxing")]
+        [InlineData("IdCalviNiaFinger")]
+        [InlineData("IdJinlun")]
+        public void ReadIDCardThroughEachPlugin(string cardType)
+        {
+            InDomain.Run(() =>
+            {
+                string type = (string)AppDomain.CurrentDomain.GetData("arg");
+                Card.Put();
+                var answer = JObject.Parse(LockerAdapter.DoAction("readIDCard", "{\"cardType\":\"" + type + "\",\"port\":\"USB\"}"));
+                Assert.Equal("0", (string)answer["errcode"]);
+                Assert.Equal("张三", (string)answer["data"]["name"]);
+                Assert.Equal("1", (string)answer["data"]["nation"]);
+                Assert.NotEmpty((string)answer["data"]["photo"]);
+            }, cardType);
+        }
+
+        [Fact]
+        public void ReadIDCardErrors()
+        {
+            InDomain.Run(() =>
+            {
+                var answer = JObject.Parse(LockerAdapter.DoAction("readIDCard", "{\"cardType\":\"NoSuchReader\",\"port\":\"USB\"}"));
+                Assert.Equal("40001", (string)answer["errcode"]);
+                answer = JObject.Parse(LockerAdapter.DoAction("readIDCard", "{\"cardType\":\"..\\\\..\\\\tests\",\"port\":\"USB\"}"));
+                Assert.Equal("40001", (string)answer["errcode"]);
+                Card.Remove();
+                answer = JObject.Parse(LockerAdapter.DoAction("readIDCard", "{\"cardType\":\"FensaZa\",\"port\":\"USB\"}"));
+                Assert.Equal("43001", (string)answer["errcode"]);
+                Assert.Equal("未放卡或卡片放置不正确", (string)answer["errmsg"]);
+                answer = JObject.Parse(LockerAdapter.DoAction("readIDCard", "{\"cardType\":\"IdXingZhongxing\",\"port\":\"USB\"}"));
+                Assert.Equal("找卡失败", (string)answer["errmsg"]);
+            });
+        }
+
+        [Fact]
+        public void TheLicenceServerRefusesTheCode()
+        {
+            InDomain.Run(() =>
+            {
+                Assert.NotEmpty(PmsPlus.HttpRequest.GetToken(Consts.GetTokenURL));
+                // authorize.btnAutho_Click: 授权码错误 is shown and nothing is stored when code is not 0
+                var hotel = JObject.Parse(PmsPlus.HttpRequest.HttpGet(Consts.GetHotelInfoURL + "ANYCODE"));
+                Assert.NotEqual("0", (string)hotel["code"]);
+                Assert.Equal("", Pms.Setting.IniReadValue("Setting", "auth"));
+            });
+        }
+    }
+}
