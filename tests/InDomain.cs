@@ -16,7 +16,8 @@ namespace Tests
         {
             if (domain == null)
             {
-                var setup = new AppDomainSetup { ApplicationBase = typeof(InDomain).Assembly.Location.Replace("Tests.dll", "") };
+                string location = typeof(InDomain).Assembly.Location;
+                var setup = new AppDomainSetup { ApplicationBase = location.Replace("Tests.dll", ""), ConfigurationFile = location + ".config" };
                 domain = AppDomain.CreateDomain("tests", null, setup);
             }
             domain.SetData("action", action);

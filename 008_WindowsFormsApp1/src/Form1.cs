@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Net.NetworkInformation;
+using System.Configuration;
 namespace WindowsFormsApp1
 {
     /// <summary>
@@ -21,6 +22,9 @@ namespace WindowsFormsApp1
     public class Form1 : Form
     {
         private RichTextBox richTextBox1;
+        private Button button1;
+        private Button button2;
+        private Button button3;
         private Button button4;
 
         /// <summary>
@@ -44,8 +48,8 @@ namespace WindowsFormsApp1
             Trace.WriteLine("按钮点击发送数据事件");
             string aucSendBufStr = "CCC;EAHEARTBEAT;AM1\r\n"; 
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            string IpAdress = "192.168.60.250";
-            string PortString = "4000";
+            string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
+            string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             try
             {
                 EndPoint endPoint = new IPEndPoint(IPAddress.Parse(IpAdress), int.Parse(PortString));
@@ -83,8 +87,8 @@ namespace WindowsFormsApp1
             // aucSendBufStr2 is empty, so the GR field is sent with no value.
             string aucSendBufStr = "CCA;EA1;CO202110271400;GR" + aucSendBufStr2 + "\r\n";
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            string IpAdress = "192.168.60.250";
-            string PortString = "4000";
+            string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
+            string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             byte[] read = new byte[1024];
             //字符串接收返回数据
             string resultStr = "";
@@ -100,20 +104,18 @@ namespace WindowsFormsApp1
                 Thread.Sleep(2000);
                 string aucSendBufStr1 = "CCC; EA1;\r\n";
                 SendMeaage(socket, endPoint, aucSendBufStr1);
-                // This loop runs while nothing has been collected yet. In practice it leaves
-                // through the break below.
+                // This loop runs while nothing has been collected yet.
                 while (resultStr.Length == 0)
                 {
 
-                    socket.Receive(read);//字符串接收返回数据
+                    int count = socket.Receive(read);//字符串接收返回数据
 
-                    string str = Encoding.ASCII.GetString(read);
+                    string str = Encoding.ASCII.GetString(read, 0, count);
                     Trace.WriteLine("返回的数据:" + str);
 
                     resultStr += str;
-                    // Encoding.ASCII.GetString decodes all 1024 bytes of the buffer, not only the
-                    // bytes received, so str is always 1024 chars long and this break always runs
-                    // after the first Receive.
+                    // Only the bytes received are decoded; an answer of two or more characters
+                    // ends the loop.
                     if (str.Length >= 2)
                     {
                         break;
@@ -225,6 +227,9 @@ namespace WindowsFormsApp1
         private void InitializeComponent()
         {
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
+            this.button1 = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
+            this.button3 = new System.Windows.Forms.Button();
             this.button4 = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
@@ -236,6 +241,36 @@ namespace WindowsFormsApp1
             this.richTextBox1.TabIndex = 1;
             this.richTextBox1.Text = "";
             this.richTextBox1.TextChanged += new System.EventHandler(this.RichTextBox1_TextChanged);
+            // 
+            // button1
+            // 
+            this.button1.Location = new System.Drawing.Point(399, 12);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(70, 21);
+            this.button1.TabIndex = 2;
+            this.button1.Text = "发送心跳";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.Button1_Click);
+            // 
+            // button2
+            // 
+            this.button2.Location = new System.Drawing.Point(399, 39);
+            this.button2.Name = "button2";
+            this.button2.Size = new System.Drawing.Size(70, 21);
+            this.button2.TabIndex = 3;
+            this.button2.Text = "发卡";
+            this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new System.EventHandler(this.Button2_Click);
+            // 
+            // button3
+            // 
+            this.button3.Location = new System.Drawing.Point(399, 92);
+            this.button3.Name = "button3";
+            this.button3.Size = new System.Drawing.Size(70, 21);
+            this.button3.TabIndex = 4;
+            this.button3.Text = "查看进程";
+            this.button3.UseVisualStyleBackColor = true;
+            this.button3.Click += new System.EventHandler(this.Button3_Click);
             // 
             // button4
             // 
@@ -252,6 +287,9 @@ namespace WindowsFormsApp1
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(528, 194);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button3);
             this.Controls.Add(this.button4);
             this.Controls.Add(this.richTextBox1);
             this.Name = "Form1";
