@@ -8,6 +8,9 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Configuration;
+using Comm;
+using PmsPlus;
 
 namespace AppUpdate
 {
@@ -27,6 +30,10 @@ namespace AppUpdate
         }
 
         public bool UpdateAchieved = false;
+
+        // The cloud API and the file host (AppUpdate.exe.config), by default the addresses in the code.
+        static readonly string ApiURL = ConfigurationManager.AppSettings["ApiURL"] ?? " https://api.vendor.example/cc/";
+        static readonly string FileURL = ConfigurationManager.AppSettings["FileURL"] ?? "http://files.vendor.example/";
 
         public void Installer()
         {
@@ -54,7 +61,7 @@ namespace AppUpdate
                     MessageBox.Show("获取toekn失败，请联系管理员");
                     Application.Exit();
                 }
-                string url = " https://api.vendor.example/cc/hardwarePlusInfo/hotelInfo?registerCode=" + registerCode;
+                string url = ApiURL + "hardwarePlusInfo/hotelInfo?registerCode=" + registerCode;
 
                 str = HttpRequest.HttpGet(url);
                 //得到的字符串转化成Json对象
@@ -88,7 +95,7 @@ namespace AppUpdate
                     settingIniPath1 = Application.StartupPath + @"\Setting.ini";
                     WriteLog.WriteLogMsg("setting路徑：" + settingIniPath1);
                     IniFile configIni1 = new IniFile(settingIniPath1);
-                    url_bbid = "http://files.vendor.example/pms/plusMainProgram/" + plusVersion + "PMSPlus.zip";
+                    url_bbid = FileURL + "pms/plusMainProgram/" + plusVersion + "PMSPlus.zip";
                     saveFileName = Application.StartupPath + @"\PMSPlus.zip";//安装目录技下载后保存文件
                     DownFileHelper myDll = new DownFileHelper();
                     string outStr = "";
@@ -145,7 +152,7 @@ namespace AppUpdate
 
         public static string getToken()
         {
-            return HttpRequest.GetToken(" https://api.vendor.example/cc/authorize/getToken");
+            return HttpRequest.GetToken(ApiURL + "authorize/getToken");
         }
 
         private void timer1_Tick(object sender, EventArgs e)

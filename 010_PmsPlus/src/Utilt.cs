@@ -1,19 +1,10 @@
-using Fleck;
-using log4net;
-using Newtonsoft.Json;
-using PmsPlus.mainService;
 using System;
-using System.Windows;
-using System.Timers;
 using System.Collections.Generic;
-using System.Windows.Controls;
  
 using System.Net;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Diagnostics;
-using System.Security.Cryptography;
-using System.Windows.Forms;
 
 namespace  PmsPlus
 {
@@ -280,8 +271,10 @@ namespace  PmsPlus
 
         private static bool IsInsideFolder(string baseDir, string target)
         {
-            string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "\\" : baseDir).TrimEnd('\\') + "\\";
-            return Path.GetFullPath(target).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+            // '\\' is read as this system's separator, so that ".." parts resolve here too.
+            char sep = Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath((string.IsNullOrEmpty(baseDir) ? "\\" : baseDir).Replace('\\', sep)).TrimEnd(sep) + sep;
+            return Path.GetFullPath(target.Replace('\\', sep)).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
     }
 
