@@ -13,7 +13,8 @@ namespace Tests
 {
     /// <summary>
     /// Starts, once in the test domain, the cloud stand-in and PMSPlus's start method (what MainWindow
-    /// calls past the licence check), and talks to its websocket server as a client does.
+    /// calls past the licence check) for hotel H with police and room control on, and talks to its
+    /// websocket server as a client does. The RabbitMQ broker runs on this machine.
     /// </summary>
     public static class Pms
     {
@@ -30,6 +31,10 @@ namespace Tests
             started = true;
             CloudUrl = StartCloud(out CloudLog);
             Setting.IniWriteValue("Setting", "BaseURL", CloudUrl + "cc/");
+            Setting.IniWriteValue("Setting", "MqConfigURL", CloudUrl + "cloudpms_driver/mq_config.json");
+            Setting.IniWriteValue("Setting", "HotelCode", "H");
+            Setting.IniWriteValue("Setting", "IsOpenPolice", "1");
+            Setting.IniWriteValue("Setting", "IsOpenKeKong", "1");
             PmsPlusServer.Start();
         }
 

@@ -8,7 +8,8 @@ using PmsPlus.mainService;
 namespace PmsPlus
 {
     /// <summary>
-    /// 启动服务：读取配置、注册日志、获取token，在 ws://PubCom.url:PubCom.PMSPort 上应答各路径的请求
+    /// 启动服务：读取配置、注册日志、获取token，在 ws://PubCom.url:PubCom.PMSPort 上应答各路径的请求，
+    /// 再启动公安与客控的消息监听
     /// </summary>
     public static class PmsPlusServer
     {
@@ -34,6 +35,14 @@ namespace PmsPlus
             PubCom.server = new WebSocketServer("ws://" + PubCom.url + ":" + PubCom.PMSPort);
             PubCom.server.Start(socket => socket.OnMessage = message =>
                 socket.Send(LockerAdapter.DoAction(socket.ConnectionInfo.Path.TrimStart('/'), message)));
+            try
+            {
+                MqListener.GetInstanse().Start();
+            }
+            catch (Exception ex)
+            {
+                WriteLog.WriteLogMsg("MQ启动失败：" + (ex.InnerException ?? ex).Message);
+            }
         }
     }
 }

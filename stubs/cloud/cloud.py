@@ -3,14 +3,18 @@
 - POST .../authorize/getToken: a token for a request signed as the programs sign it, else 401;
 - GET .../hardwarePlusInfo/hotelInfo?registerCode=: the licence server; it refuses every code;
 - POST .../hardwarePlusInfo/addPlusLog: keeps each log line sent with a token it gave (--log);
+- GET .../cloudpms_driver/mq_config.json: the broker settings (--mq-*), AES-encrypted with the
+  programs' Encryption.Key as MqListener decrypts them (AES-256-ECB, PKCS7, base64);
 - GET any other path: the file of that name under --files (the file host).
-Usage: cloud.py --port N [--log FILE] [--files DIR] [--parent PID]"""
-import argparse, base64, hashlib, hmac, json, os, secrets, threading, time
+Usage: cloud.py --port N [--log FILE] [--files DIR] [--parent PID] [--mq-host H] [--mq-port N]
+                [--mq-user U] [--mq-password P] [--mq-vhost V]"""
+import argparse, base64, hashlib, hmac, json, os, secrets, subprocess, threading, time
 from http.server import ThreadingHTTPServer, BaseHTTPRequestHandler
 from urllib.parse import urlparse
 
 SECRET_KEY = "YOUR_SECRET_KEY"  # the programs' HttpRequest.secretKey and .method
 METHOD = "getToken"
+AES_KEY = b"REPLACE_WITH_32_CHAR_AES_KEY_000"  # the programs' Encryption.Key
 tokens = set()
 args = None
 
@@ -57,6 +61,12 @@ class Handler(BaseHTTPRequestHandler):
         path = urlparse(self.path).path
         if path.endswith("/hardwarePlusInfo/hotelInfo"):
             return self.answer({"code": "1", "message": "授权码无效"})
+        if path.endswith("/cloudpms_driver/mq_config.json"):
+            config = json.dumps({"hostName": args.mq_host, "port": str(args.mq_port), "userName": args.mq_user,
+                                 "password": args.mq_password, "virtualHost": args.mq_vhost})
+            return self.answer(None, raw=subprocess.run(
+                ["openssl", "enc", "-aes-256-ecb", "-K", AES_KEY.hex(), "-base64", "-A"],
+                input=config.encode(), capture_output=True, check=True).stdout)
         file = os.path.join(args.files or ".", os.path.basename(path))
         if not args.files or not os.path.isfile(file):
             return self.answer({"code": "404", "message": "not found"}, 404)
@@ -84,6 +94,11 @@ if __name__ == "__main__":
     p.add_argument("--log")
     p.add_argument("--files")
     p.add_argument("--parent", type=int)
+    p.add_argument("--mq-host", default="127.0.0.1")
+    p.add_argument("--mq-port", type=int, default=5672)
+    p.add_argument("--mq-user", default="guest")
+    p.add_argument("--mq-password", default="guest")
+    p.add_argument("--mq-vhost", default="/")
     args = p.parse_args()
     if args.parent:
         threading.Thread(target=watch_parent, args=(args.parent,), daemon=True).start()

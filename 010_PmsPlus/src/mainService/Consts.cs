@@ -21,6 +21,8 @@ namespace PmsPlus.mainService
            public static string GetHotelLockSetInfoURL = BaseURL + "hardwarePlusInfo/lockSetInfo?registerCode=";
            public static string GetHotelInfoURL = BaseURL + "hardwarePlusInfo/hotelInfo?registerCode=";
            public static string GetHardWareInterfaceURL = BaseURL + "hardwarePlusInfo/hardWareInterface?interfaceName=";
+        // Setting.ini [Setting] MqConfigURL: where MqListener gets the broker settings.
+        public static string MqConfigURL = SettingOr("MqConfigURL", "http://files.pms-cloud.example/cloudpms_driver/mq_config.json");
         public static string UI_LockMatch = "门锁匹配";
         public static string AutoUpdateExe = "AppUpdate.exe";
 

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
-using System.Windows;
+using System.Windows.Forms;
 
 namespace PmsPlus.mainService
 {
@@ -25,7 +25,7 @@ namespace PmsPlus.mainService
         private MqListener()
         {
             mqEnable = false;
-            string url = $"http://files.pms-cloud.example/cloudpms_driver/mq_config.json?now={DateTime.UtcNow}";
+            string url = $"{Consts.MqConfigURL}?now={DateTime.UtcNow}";
             var encryptionConfig = new HttpClient().GetStringAsync(url).Result;
             encryptionConfig = Encryption.AesDecrypt(encryptionConfig);
             log.Info("mq config received");
