@@ -19,7 +19,7 @@ namespace Tests
     public static class Pms
     {
         public static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-        public static readonly string Repo = Path.GetFullPath(Dir + "../../../");
+        public static readonly string Repo = Path.GetFullPath(Path.GetDirectoryName(typeof(Pms).Assembly.Location) + "/../../../");
         public static readonly IniFile Setting = new IniFile(Dir + "Setting.ini");
         public static string CloudLog;
         public static string CloudUrl;

@@ -50,6 +50,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadIDCardInPMSPlusOwnLayout()
+        {
+            // PMSPlus's own output folder, where a plug-in's assemblies stand only in its IDReader folder
+            string dir = Pms.Repo + "010_PmsPlus/bin/Debug/", exe = dir + "PMSPlus.exe";
+            var domain = AppDomain.CreateDomain("PMSPlus", null, new AppDomainSetup { ApplicationBase = dir });
+            var loader = (RemoteLoader)domain.CreateInstanceFromAndUnwrap(exe, typeof(RemoteLoader).FullName);
+            loader.LoadAssembly(exe, new object[] { "readIDCard", "{\"cardType\":\"IdJinlun\",\"port\":\"USB\"}" });
+            Card.Put();
+            var answer = JObject.Parse(loader.ExecuteMothod("PmsPlus.LockerAdapter", "DoAction", out object[] param));
+            Assert.Equal("0", (string)answer["errcode"]);
+            Assert.Equal("张三", (string)answer["data"]["name"]);
+        }
+
+        [Fact]
         public void ReadIDCardErrors()
         {
             InDomain.Run(() =>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace PmsPlus
 {
@@ -15,7 +16,14 @@ namespace PmsPlus
         /// </summary>
         public void LoadAssembly(string assemblyFile, object[] param)
         {
-            AppDomainSetup setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            string assemblyDir = assemblyFile.Substring(0, assemblyFile.LastIndexOfAny(new[] { '\\', '/' }));
+            AppDomainSetup setup = new AppDomainSetup
+            {
+                ApplicationBase = baseDir,
+                // 接口文件所在目录，供其依赖的程序集使用
+                PrivateBinPath = assemblyDir.Substring(baseDir.Length).Replace('\\', Path.DirectorySeparatorChar)
+            };
             appDomain = AppDomain.CreateDomain("RemoteLoader" + Guid.NewGuid(), null, setup);
             remoteLoader = (RemoteLoader)appDomain.CreateInstanceFromAndUnwrap(typeof(RemoteLoader).Assembly.Location, typeof(RemoteLoader).FullName);
             remoteLoader.LoadAssembly(assemblyFile, param);
