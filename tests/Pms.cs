@@ -36,6 +36,13 @@ namespace Tests
             Setting.IniWriteValue("Setting", "IsOpenPolice", "1");
             Setting.IniWriteValue("Setting", "IsOpenKeKong", "1");
             PmsPlusServer.Start();
+            // MqListener listens on a thread of its own: wait until it consumes the police queue
+            using (var connection = new RabbitMQ.Client.ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
+            using (var channel = connection.CreateModel())
+            {
+                for (int i = 0; i < 100 && channel.QueueDeclare("ELRATRA_H", false, false, false, null).ConsumerCount == 0; i++) Thread.Sleep(100);
+            }
+            Thread.Sleep(500);
         }
 
         /// <summary>Starts the cloud stand-in on a free port; gives its base URL.</summary>
