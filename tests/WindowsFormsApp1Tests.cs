@@ -24,7 +24,7 @@ namespace Tests
         static Process StartDevice(string log)
         {
             var device = Process.Start(new ProcessStartInfo("python3", Pms.Repo + "stubs/lockdevice/lockdevice.py --port 14000 --log " + log) { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists(log); i++)
+            for (int i = 0; i < 100; i++)
             {
                 try { new System.Net.Sockets.TcpClient("127.0.0.1", 14000).Close(); break; } catch (Exception) { Thread.Sleep(100); }
             }
