@@ -11,11 +11,6 @@ namespace Tests
     [Collection("card")]
     public class LockCardTests
     {
-        static void UseImplSouce(LockImplSouce impl)
-        {
-            typeof(LockerAdapter).Assembly.GetType("PmsPlus.PubCom").GetField("ImplSouce").SetValue(null, impl);
-        }
-
         static JObject Do(string path, string message)
         {
             return JObject.Parse(LockerAdapter.DoAction(path, message));
@@ -26,7 +21,7 @@ namespace Tests
         {
             InDomain.Run(() =>
             {
-                UseImplSouce(LockImplSouce.ZZ);
+                Pms.SetPubCom("ImplSouce", LockImplSouce.ZZ);
                 var answer = JObject.Parse(Pms.Send("makeCard", "{\"RoomNumber\":\"8201\",\"LockBeginTime\":\"2026-12-13 12:00\",\"LockEndTime\":\"2026-12-14 12:00\",\"Phone\":\"13800000000\"}"));
                 Assert.Equal("0", (string)answer["errcode"]);
                 Assert.Equal("{\"lockNum\":\"8201\",\"serialNum\":\"8201\"}", (string)answer["data"]);
@@ -50,7 +45,7 @@ namespace Tests
                 File.WriteAllText(Pms.Dir + "lock.ini", "[lockinfo]\nLockCode=77\nLockBuild=3\n");
                 try
                 {
-                    UseImplSouce(LockImplSouce.MELREVIO);
+                    Pms.SetPubCom("ImplSouce", LockImplSouce.MELREVIO);
                     var answer = Do("makeCard", "{\"LockInterfaceCode\":\"MELREVIO\",\"RoomNumber\":\"8202\",\"LockCode\":\"1\"}");
                     Assert.Equal("0", (string)answer["errcode"]);
                     var card = JObject.Parse((string)answer["data"]);
@@ -59,7 +54,7 @@ namespace Tests
                     Assert.Equal("3", (string)card["LockBuild"]);
                     Assert.Equal("8202", (string)JObject.Parse((string)Do("readCard", "{\"LockInterfaceCode\":\"MELREVIO\"}")["data"])["RoomNumber"]);
 
-                    UseImplSouce(LockImplSouce.MELREVIO_2016);
+                    Pms.SetPubCom("ImplSouce", LockImplSouce.MELREVIO_2016);
                     answer = Do("readCard", "{\"LockInterfaceCode\":\"MELREVIO\"}");
                     Assert.Equal("{\"lockNum\":\"8202\",\"serialNum\":\"8202\"}", (string)answer["data"]);
                     Assert.Equal("0", (string)Do("clearCard", "{\"LockInterfaceCode\":\"MELREVIO\",\"RoomNumber\":\"8202\"}")["errcode"]);
@@ -74,7 +69,7 @@ namespace Tests
                 }
                 finally
                 {
-                    UseImplSouce(LockImplSouce.ZZ);
+                    Pms.SetPubCom("ImplSouce", LockImplSouce.ZZ);
                     File.Delete(Pms.Dir + "lock.ini");
                 }
             });

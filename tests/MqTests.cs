@@ -40,11 +40,6 @@ namespace Tests
             return null;
         }
 
-        static void SetPubCom(string field, string value)
-        {
-            Pmsplus.GetType("PmsPlus.PubCom").GetField(field).SetValue(null, value);
-        }
-
         [Fact]
         public void PoliceMessageReachesTheUploadSystem()
         {
@@ -72,9 +67,9 @@ namespace Tests
         {
             InDomain.Run(() =>
             {
-                SetPubCom("IsOpenPolice", "0");
-                SetPubCom("IsOpenKeKong", "0");
-                SetPubCom("HotelCode", "H0");
+                Pms.SetPubCom("IsOpenPolice", "0");
+                Pms.SetPubCom("IsOpenKeKong", "0");
+                Pms.SetPubCom("HotelCode", "H0");
                 try
                 {
                     MqListener.GetInstanse().Start();
@@ -91,9 +86,9 @@ namespace Tests
                 }
                 finally
                 {
-                    SetPubCom("IsOpenPolice", "1");
-                    SetPubCom("IsOpenKeKong", "1");
-                    SetPubCom("HotelCode", "H");
+                    Pms.SetPubCom("IsOpenPolice", "1");
+                    Pms.SetPubCom("IsOpenKeKong", "1");
+                    Pms.SetPubCom("HotelCode", "H");
                 }
             });
         }

@@ -64,6 +64,12 @@ namespace Tests
             return url;
         }
 
+        /// <summary>Sets a PubCom field (internal to PMSPlus), as the start method does from Setting.ini.</summary>
+        public static void SetPubCom(string field, object value)
+        {
+            typeof(LockerAdapter).Assembly.GetType("PmsPlus.PubCom").GetField(field).SetValue(null, value);
+        }
+
         /// <summary>Sends one message to ws://127.0.0.1:8899/path and gives the answer.</summary>
         public static string Send(string path, string message)
         {
