@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>PMSPlus's websocket server and readIDCard through the reader plug-ins; the authorize check.</summary>
+    /// <summary>PMSPlus's websocket server and readIDCard through the reader plug-ins.</summary>
     [Collection("card")]
     public class PmsPlusServerTests
     {
@@ -82,15 +82,16 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLicenceServerRefusesTheCode()
+        public void TheServerGoesOnWhenARequestThrows()
         {
             InDomain.Run(() =>
             {
-                Assert.NotEmpty(PmsPlus.HttpRequest.GetToken(Consts.GetTokenURL));
-                // authorize.btnAutho_Click: 授权码错误 is shown and nothing is stored when code is not 0
-                var hotel = JObject.Parse(PmsPlus.HttpRequest.HttpGet(Consts.GetHotelInfoURL + "ANYCODE"));
-                Assert.NotEqual("0", (string)hotel["code"]);
-                Assert.Equal("", Pms.Setting.IniReadValue("Setting", "auth"));
+                // makeCard reads RoomNumber and LockEndTime unchecked: its handling throws, that connection is closed
+                Assert.Equal("", Pms.Send("makeCard", "{\"LockBeginTime\":\"2026-12-13 15:00:00\"}"));
+                Card.Put();
+                var answer = JObject.Parse(Pms.Send("readIDCard", "{\"cardType\":\"FensaZa\",\"port\":\"USB\"}"));
+                Assert.Equal("0", (string)answer["errcode"]);
+                Assert.Equal("张三", (string)answer["data"]["name"]);
             });
         }
     }

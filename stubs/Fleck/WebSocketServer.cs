@@ -1,5 +1,6 @@
 // Stand-in for the Fleck websocket server library (not served by the package registry): the members
-// PMSPlus uses, RFC 6455 text frames over a TcpListener, one thread a connection.
+// PMSPlus uses, RFC 6455 text frames over a TcpListener, one thread a connection. An exception from
+// OnMessage closes only that connection, with status 1011 (internal error).
 using System;
 using System.IO;
 using System.Net;
@@ -69,6 +70,7 @@ namespace Fleck
                 if (!Handshake()) return;
                 config(this);
                 var message = new MemoryStream();
+                bool closing = false;
                 while (true)
                 {
                     int b0 = ReadByte(), b1 = ReadByte();
@@ -79,12 +81,21 @@ namespace Fleck
                     byte[] payload = ReadBytes((int)length);
                     for (int i = 0; mask != null && i < payload.Length; i++) payload[i] ^= mask[i % 4];
                     int opcode = b0 & 0x0F;
-                    if (opcode == 8) { SendFrame(8, payload); return; }
+                    if (opcode == 8) { if (!closing) SendFrame(8, payload); return; }
                     if (opcode == 9) { SendFrame(10, payload); continue; }
-                    if (opcode != 0 && opcode != 1) continue;
+                    if (closing || (opcode != 0 && opcode != 1)) continue;
                     message.Write(payload, 0, payload.Length);
                     if ((b0 & 0x80) == 0) continue;
-                    OnMessage(Encoding.UTF8.GetString(message.ToArray()));
+                    try
+                    {
+                        OnMessage(Encoding.UTF8.GetString(message.ToArray()));
+                    }
+                    catch (Exception)
+                    {
+                        // waits for the client's close frame, then closes the connection
+                        SendFrame(8, new byte[] { 1011 >> 8, 1011 & 0xFF });
+                        closing = true;
+                    }
                     message.SetLength(0);
                 }
             }
