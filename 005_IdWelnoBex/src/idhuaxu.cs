@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;  
 using Comm;
+using IHuaShi = Comm.IGuoTeng;
 namespace IdWelnoBex
 {
 	#region dumpcard
