@@ -2,8 +2,12 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using PmsPlus;
 using Xunit;
 
@@ -24,12 +28,13 @@ namespace Tests
             File.WriteAllText(config, File.ReadAllText(config).Replace(" https://api.vendor.example/cc/", api + "cc/").Replace("http://files.vendor.example/", api));
             var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(dir, "PMSPlus.exe") },
-                "class P { static void Main() { System.IO.File.WriteAllText(System.AppDomain.CurrentDomain.BaseDirectory + \"started.txt\", \"\"); } }");
+                "class P { static void Main() { System.IO.File.AppendAllText(System.AppDomain.CurrentDomain.BaseDirectory + \"started.txt\", \"1\"); } }");
             Assert.False(results.Errors.HasErrors);
             var update = Process.Start(new ProcessStartInfo("mono", "AppUpdate.exe") { WorkingDirectory = dir, UseShellExecute = false });
             Assert.True(update.WaitForExit(60000), "the form closes");
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "started.txt")); i++) System.Threading.Thread.Sleep(100);
-            Assert.True(File.Exists(Path.Combine(dir, "started.txt")), "PMSPlus.exe is started");
+            System.Threading.Thread.Sleep(1000);
+            Assert.Equal("1", File.ReadAllText(Path.Combine(dir, "started.txt")));
             return File.ReadAllText(Path.Combine(dir, "PMSLog", DateTime.Now.ToString("yyyy-MM-dd") + ".log"));
         }
 
@@ -80,6 +85,24 @@ namespace Tests
                 Assert.Equal("sub/c.txt", File.ReadAllText(Path.Combine(dest, "sub", "c.txt")));
                 Assert.False(File.Exists(Path.Combine(dest, "Setting.ini")));
                 Assert.False(File.Exists(Path.Combine(files, "install", "evil.txt")));
+
+                // the unpacked files are listed once each
+                Type folderHelp = typeof(DownFileHelper).Assembly.GetType("PmsPlus.FolderHelp");
+                object lister = Activator.CreateInstance(folderHelp);
+                folderHelp.GetField("theFolder").SetValue(lister, new DirectoryInfo(dest));
+                folderHelp.GetMethod("getAllFilePathName").Invoke(lister, new[] { lister });
+                var listed = (List<string>)typeof(DownFileHelper).Assembly.GetType("PmsPlus.Com").GetField("fileList").GetValue(null);
+                Assert.Equal(new[] { "PMSPlus.zip", "a.txt", "b.txt", "c.txt" }, listed.Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+
+                // a file the host does not have: false and the message, once its message box is closed
+                new Thread(() =>
+                {
+                    for (int i = 0; i < 100 && Application.OpenForms.Count == 0; i++) Thread.Sleep(100);
+                    Form box = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+                    box?.BeginInvoke((Action)box.Close);
+                }) { IsBackground = true }.Start();
+                Assert.False(helper.Download(cloud + "pms/plusMainProgram/3.0PMSPlus.zip", zipFile, out message));
+                Assert.Equal("远程文件不存在", message);
             });
         }
     }

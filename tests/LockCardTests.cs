@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Newtonsoft.Json.Linq;
 using PmsPlus;
 using PmsPlus.mainService;
@@ -32,8 +34,12 @@ namespace Tests
                 answer = JObject.Parse(Pms.Send("readCard", "{}"));
                 Assert.Equal("41002", (string)answer["errcode"]);
                 Assert.Equal("读卡失败：未放卡或空白卡", (string)answer["errmsg"]);
+                // a quote in the room number stays inside its JSON value, to the lock, back and in the log
+                answer = JObject.Parse(Pms.Send("makeCard", "{\"RoomNumber\":\"8\\\"202\",\"LockBeginTime\":\"2026-12-13 12:00\",\"LockEndTime\":\"2026-12-14 12:00\"}"));
+                Assert.Equal("8\"202", (string)JObject.Parse((string)answer["data"])["lockNum"]);
+                Assert.Equal("0", (string)JObject.Parse(Pms.Send("clearCard", "{\"RoomNumber\":\"8\\\"202\"}"))["errcode"]);
                 var logs = File.ReadAllLines(Pms.CloudLog).Select(JObject.Parse).Select(l => (string)l["logBussinessType"] + " " + (string)l["roomNo"]);
-                Assert.Equal(new[] { "makeCard 8201", "readCard 8201", "clearCard 8201", "readCard " }, logs.ToArray());
+                Assert.Equal(new[] { "makeCard 8201", "readCard 8201", "clearCard 8201", "readCard ", "makeCard 8\"202", "clearCard 8\"202" }, logs.ToArray());
             });
         }
 
@@ -73,6 +79,15 @@ namespace Tests
                     File.Delete(Pms.Dir + "lock.ini");
                 }
             });
+        }
+
+        [Fact]
+        public void ComLockLibraryMethodsAreFound()
+        {
+            // LockType 0 calls the lock library through Variant, which also wraps libraries referenced as managed objects
+            Type variant = typeof(LockerAdapter).Assembly.GetType("PmsPlus.Variant");
+            object library = variant.GetMethod("CreateInstance", new[] { typeof(object) }).Invoke(null, new object[] { new StringBuilder("8201") });
+            Assert.Equal("8201", variant.GetMethod("InvokeMethod").Invoke(library, new object[] { "ToString", new object[0] }));
         }
 
         [Fact]

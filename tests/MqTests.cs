@@ -1,4 +1,6 @@
 using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +9,7 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using PmsPlus;
 using PmsPlus.mainService;
+using PmsPlus.mainService.server;
 using RabbitMQ.Client;
 using Xunit;
 
@@ -99,12 +102,35 @@ namespace Tests
             InDomain.Run(() =>
             {
                 File.WriteAllText(Pms.Dir + "conf.ini", "[kekong]\ntype=NoSuchKeKong, StubKeKong\n");
+                // a listed system that is not there is answered as such
+                var answer = new ThirdProductService().OnTextFrame("{\"actionType\":\"checkIn\",\"order\":\"{\\\"roomNo\\\":\\\"8302\\\"}\"}");
+                Assert.Equal("40001", answer.errcode);
                 Publish("amq.topic", "ROOMSTATE_H", "{\"actionType\":\"checkIn\",\"order\":\"{\\\"roomNo\\\":\\\"8301\\\"}\",\"otherParams\":\"{\\\"hotel\\\":\\\"H\\\"}\"}");
                 var record = WaitForRecord(Pms.Dir + "KeKong/StubKeKong/KeKongRecords.txt", r => (string)r["roomNo"] == "8301");
                 Assert.NotNull(record);
                 Assert.Equal("checkIn", (string)record["__actionType"]);
                 Assert.Equal("H", (string)record["hotel"]);
             });
+        }
+
+        [Fact]
+        public void UnreachableBrokerLeavesTheProgramRunning()
+        {
+            // PMSPlus's own folder, the broker settings naming a port where no broker listens
+            string dir = Path.Combine(Path.GetTempPath(), "pms_mq_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Pms.Repo + "010_PmsPlus/bin/Debug"))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            string cloud = Pms.StartCloud(out string log, null, "--mq-port 9");
+            File.WriteAllText(Path.Combine(dir, "Setting.ini"), "[Setting]\nMqConfigURL=" + cloud + "cloudpms_driver/mq_config.json\n");
+            var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new CompilerParameters(new[] { Path.Combine(dir, "PMSPlus.exe"), Path.Combine(dir, "RabbitMQ.Client.dll") }) { GenerateExecutable = true, OutputAssembly = Path.Combine(dir, "MqTry.exe") },
+                "class P { static void Main() { PmsPlus.mainService.MqListener.GetInstanse().Start(); System.Threading.Thread.Sleep(5000); " +
+                "System.IO.File.WriteAllText(\"alive.txt\", \"\"); System.Environment.Exit(0); } }");
+            Assert.False(results.Errors.HasErrors);
+            var program = Process.Start(new ProcessStartInfo("mono", "MqTry.exe") { WorkingDirectory = dir, UseShellExecute = false });
+            Assert.True(program.WaitForExit(60000));
+            Assert.True(File.Exists(Path.Combine(dir, "alive.txt")), "the listener's failure does not end the program");
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Tests
         }
 
         /// <summary>Starts the cloud stand-in on a free port; gives its base URL.</summary>
-        public static string StartCloud(out string log, string files = null)
+        public static string StartCloud(out string log, string files = null, string options = "")
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -54,8 +54,8 @@ namespace Tests
             listener.Stop();
             log = Path.Combine(Path.GetTempPath(), "pms_cloud_" + port + ".log");
             File.Delete(log);
-            Process.Start(new ProcessStartInfo("python3", string.Format("{0}stubs/cloud/cloud.py --port {1} --log {2} --parent {3}{4}",
-                Repo, port, log, Process.GetCurrentProcess().Id, files == null ? "" : " --files " + files)) { UseShellExecute = false });
+            Process.Start(new ProcessStartInfo("python3", string.Format("{0}stubs/cloud/cloud.py --port {1} --log {2} --parent {3}{4} {5}",
+                Repo, port, log, Process.GetCurrentProcess().Id, files == null ? "" : " --files " + files, options)) { UseShellExecute = false });
             string url = "http://127.0.0.1:" + port + "/";
             for (int i = 0; i < 100; i++)
             {

@@ -126,6 +126,7 @@ namespace Tests
                 data = JObject.Parse(new IdWelnoBex.IDInterfaceInvoke().ReadCardId("USB"));
                 Assert.Equal("0", (string)data["code"]);
                 Assert.Equal("19900521", (string)data["data"]["Born"]);
+                Assert.Equal("张三", (string)data["data"]["Name"]);
                 Assert.Equal("", (string)data["data"]["Address"]);
                 Assert.Equal("110101199005211", (string)data["data"]["CardNo"]);
 
@@ -170,10 +171,11 @@ namespace Tests
         {
             InDomain.Run(() =>
             {
-                Card.Put("", "壮");
+                Card.Put("", "达斡尔");
                 var data = JObject.Parse(new IdSydeDor.IDInterfaceInvoke().ReadCardId("USB"));
                 Assert.Equal("0", (string)data["code"]);
-                Assert.Equal("8", (string)data["data"]["Folk"]);
+                Assert.Equal("31", (string)data["data"]["Folk"]);
+                Assert.Equal("1990-05-21 00:00:00", (string)data["data"]["Born"]);
                 Assert.Equal("1", (string)data["data"]["Sex"]);
                 Assert.Equal("110101199005211234", (string)data["data"]["CardNo"]);
                 Assert.NotEmpty((string)data["data"]["JPGBuffer"]);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,6 +47,8 @@ namespace Tests
                     Assert.EndsWith("\r\n发送的数据：CCA;EA1;CO202110271400;GR\r\n", text);
                     Thread.Sleep(200);
                     Assert.Equal(new[] { "CCC;EAHEARTBEAT;AM1", "CCA;EA1;CO202110271400;GR", "CCC; EA1;" }, File.ReadAllLines(log));
+                    // each click closes its connection (/proc/net/tcp: remote port 14000 = 36B0, state 01 established)
+                    Assert.DoesNotContain(File.ReadAllLines("/proc/net/tcp"), l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[2].EndsWith(":36B0") && l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[3] == "01");
                 }
                 finally
                 {
@@ -65,15 +68,18 @@ namespace Tests
                 string tool = Path.Combine(Path.GetTempPath(), "MELREVIO-Tools");
                 File.Copy("/bin/sleep", tool, true);
                 Assert.EndsWith("ReadLockCard result:0", Click("button3"));
-                Process p = Process.Start(tool, "30");
+                Process p = Process.Start(tool, "30"), q = Process.Start(tool, "30");
                 try
                 {
                     Thread.Sleep(300);
-                    Assert.EndsWith("ReadLockCard result:1", Click("button3"));
+                    string[] lines = Click("button3").Split('\n');
+                    Assert.Equal("ReadLockCard result:2", lines[2]);
+                    Assert.Equal(new[] { p.Id.ToString(), q.Id.ToString() }.OrderBy(id => id), lines.Take(2).OrderBy(id => id));
                 }
                 finally
                 {
                     p.Kill();
+                    q.Kill();
                 }
                 Assert.Matches(new Regex(@"^([0-9A-F]{2}-)*[0-9A-F]{2}\n$"), Click("button4"));
             });

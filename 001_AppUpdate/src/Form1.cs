@@ -60,6 +60,7 @@ namespace AppUpdate
                 {
                     MessageBox.Show("获取toekn失败，请联系管理员");
                     Application.Exit();
+                    return;
                 }
                 string url = ApiURL + "hardwarePlusInfo/hotelInfo?registerCode=" + registerCode;
 
@@ -115,7 +116,7 @@ namespace AppUpdate
                 installDir = Application.StartupPath;//安装目录 
                 string plusEXE = string.Empty;
                 plusEXE = Application.StartupPath + @"\PMSPlus.exe";//主程序
-                if (File.Exists(plusEXE))
+                if (File.Exists(plusEXE) && !UpdateAchieved)
                 {
                     Process p = null;
                     p = new System.Diagnostics.Process();

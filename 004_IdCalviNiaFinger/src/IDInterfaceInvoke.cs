@@ -55,7 +55,7 @@ namespace IdCalviNiaFinger
                         {
                             // Encoding.Default is the system ANSI code page, which the Chinese
                             // text in this file depends on being read correctly.
-                            StreamReader wx = new StreamReader(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "wx.txt", System.Text.Encoding.Default);
+                            using StreamReader wx = new StreamReader(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "wx.txt", System.Text.Encoding.Default);
                             
                             
 

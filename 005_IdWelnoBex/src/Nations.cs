@@ -24,7 +24,7 @@ namespace IdWelnoBex
                     new NationInfo{Nation="哈萨克",NationId="17"},new NationInfo{Nation="傣",NationId="18"},new NationInfo{Nation="黎",NationId="19"},new NationInfo{Nation="傈僳",NationId="20"},
                     new NationInfo{Nation="佤",NationId="21"},new NationInfo{Nation="畲",NationId="22"},new NationInfo{Nation="高山",NationId="23"},new NationInfo{Nation="拉祜",NationId="24"},
                     new NationInfo{Nation="水",NationId="25"},new NationInfo{Nation="东乡",NationId="26"},new NationInfo{Nation="纳西",NationId="27"},new NationInfo{Nation="景颇",NationId="28"},
-                    new NationInfo{Nation="柯尔克孜",NationId="29"},new NationInfo{Nation="土",NationId="30"},new NationInfo{Nation="达翰尔",NationId="31"},new NationInfo{Nation="仫佬",NationId="32"},
+                    new NationInfo{Nation="柯尔克孜",NationId="29"},new NationInfo{Nation="土",NationId="30"},new NationInfo{Nation="达斡尔",NationId="31"},new NationInfo{Nation="仫佬",NationId="32"},
                     new NationInfo{Nation="羌",NationId="33"},new NationInfo{Nation="布朗",NationId="34"},new NationInfo{Nation="撒拉",NationId="35"},new NationInfo{Nation="毛南",NationId="36"},
                     new NationInfo{Nation="仡佬",NationId="37"},new NationInfo{Nation="锡伯",NationId="38"},new NationInfo{Nation="阿昌",NationId="39"},new NationInfo{Nation="普米",NationId="40"},
                     new NationInfo{Nation="塔吉克",NationId="41"},new NationInfo{Nation="怒",NationId="42"},new NationInfo{Nation="乌孜别克",NationId="43"},new NationInfo{Nation="俄罗斯",NationId="44"},

@@ -61,25 +61,31 @@ namespace IdWelnoBex
             }
             catch (IOException ex)
             {
-                // Writes the IOException text in place of the message. This opens the same file
-                // again, so if the cause persists the new exception is not caught and reaches the
-                // caller.
-                fs = new FileStream(filepath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                //FileMode.Append：文件存在，打开文件，并在文件尾部追加；如果文件不存在，创建新文件。总之，写入所有的数据都追加在文件尾部。
-                //FileAccess.Write 只写，允许对文件执行写访问。但是如果用FileMode.Append，则只能用FileAccess.Write。
-                StreamWriter writer = new StreamWriter(fs, Encoding.UTF8);
-                writer.WriteLine("******************************************************************************************************************************************************");
-                writer.WriteLine("异常：" + ex.Message);
-                writer.WriteLine("时间：" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                writer.WriteLine("******************************************************************************************************************************************************");
-                writer.WriteLine();
-                writer.Flush();
-                fs.Flush();
+                // Writes the IOException text in place of the message, in the same file opened
+                // again; if that fails too, the entry is dropped.
+                try
+                {
+                    fs?.Close();
+                    fs = new FileStream(filepath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                    //FileMode.Append：文件存在，打开文件，并在文件尾部追加；如果文件不存在，创建新文件。总之，写入所有的数据都追加在文件尾部。
+                    //FileAccess.Write 只写，允许对文件执行写访问。但是如果用FileMode.Append，则只能用FileAccess.Write。
+                    StreamWriter writer = new StreamWriter(fs, Encoding.UTF8);
+                    writer.WriteLine("******************************************************************************************************************************************************");
+                    writer.WriteLine("异常：" + ex.Message);
+                    writer.WriteLine("时间：" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    writer.WriteLine("******************************************************************************************************************************************************");
+                    writer.WriteLine();
+                    writer.Flush();
+                    fs.Flush();
 
-                writer.Close();
-                writer.Dispose();
-                fs.Close();
-                fs.Dispose();
+                    writer.Close();
+                    writer.Dispose();
+                    fs.Close();
+                    fs.Dispose();
+                }
+                catch (IOException)
+                {
+                }
             }
 
         }

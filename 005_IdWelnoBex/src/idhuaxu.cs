@@ -138,7 +138,7 @@ namespace IdWelnoBex
 								IdInfo = IdInfo + "证件版本号： " + System.Text.Encoding.Unicode.GetString(number).Trim() + "\r\n\r\n";
 								IdInfo = IdInfo + "当此申请受理机关代码： " + System.Text.Encoding.Unicode.GetString(issued).Trim() + "\r\n\r\n";
 								IdInfo = IdInfo + "证件类型标识： " + System.Text.Encoding.Unicode.GetString(DataPackageType).Trim() + "\r\n\r\n";
-                                string name1 = System.Text.Encoding.Unicode.GetString(nameCN).Trim();
+                                string name1 = System.Text.Encoding.Unicode.GetString(nameCN).TrimEnd('\0').Trim();
                                 string sex1 = System.Text.Encoding.Unicode.GetString(sex).Trim();
 								string birth1 = System.Text.Encoding.Unicode.GetString(birthday).Trim();
 								// Address, Folk and Police stay empty here, so all three branches

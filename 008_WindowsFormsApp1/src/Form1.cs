@@ -47,7 +47,7 @@ namespace WindowsFormsApp1
             richTextBox1.Text = "";
             Trace.WriteLine("按钮点击发送数据事件");
             string aucSendBufStr = "CCC;EAHEARTBEAT;AM1\r\n"; 
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
             string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             try
@@ -55,16 +55,13 @@ namespace WindowsFormsApp1
                 EndPoint endPoint = new IPEndPoint(IPAddress.Parse(IpAdress), int.Parse(PortString));
                 socket.Connect(endPoint);
                 SendMeaage(socket, endPoint, aucSendBufStr);
-                
+                richTextBox1.Text +=  "发送成功";
             }
             catch (Exception ex)
             {
                 richTextBox1.Text += ex.Message;
                 Trace.WriteLine(ex.Message);
             }
-            // This is appended even when the try block failed, so it follows any exception
-            // message.
-            richTextBox1.Text +=  "发送成功";
         }
         private void SendMeaage(Socket socket, EndPoint remoteEndPoint, string Message)
         {
@@ -86,7 +83,7 @@ namespace WindowsFormsApp1
             string aucSendBufStr2 = "";
             // aucSendBufStr2 is empty, so the GR field is sent with no value.
             string aucSendBufStr = "CCA;EA1;CO202110271400;GR" + aucSendBufStr2 + "\r\n";
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
             string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             byte[] read = new byte[1024];
@@ -121,13 +118,13 @@ namespace WindowsFormsApp1
                         break;
                     }
                 }
+                richTextBox1.Text +=  "发送成功"+resultStr+ "\r\n发送的数据："+ aucSendBufStr;
             }
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message);
                 richTextBox1.Text += ex.Message + "\n";
             }
-            richTextBox1.Text +=  "发送成功"+resultStr+ "\r\n发送的数据："+ aucSendBufStr;
         }
 
         private void Form1_Load(object sender, EventArgs e)
@@ -153,9 +150,7 @@ namespace WindowsFormsApp1
             {
                 processList.ForEach(process =>
                 {
-                    // The box's current text is appended to itself before the id, so its contents
-                    // double for each matching process.
-                    richTextBox1.Text = richTextBox1.Text + richTextBox1.Text + process.Id + "\n";
+                    richTextBox1.Text = richTextBox1.Text + process.Id + "\n";
                     Trace.WriteLine("执行了方法：" + richTextBox1.Text);
                     Trace.WriteLine("执行了方法：" + currentProcess.Id);
                     if (process.Id != currentProcess.Id)

@@ -107,68 +107,80 @@ namespace IdSydeDor
             // Fixed open parameters. Any nonzero return means failure and leads to the error-text
             // branch.
             code = OpenCardReader(1001, 2, 115200);
-            if (0 == code)
+            try
             {
-                // GetPersonMsgW writes the photo to this file. It is read back and deleted below.
-                string pPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "image.bmp";
-
-                //获取身份证信息
-                code = GetPersonMsgW(ref person, pPath);
                 if (0 == code)
                 {
-                    // Mode 1 turns "19900102" into "1990-01-02", which is then parsed at midnight.
-                    birthday = ConvertDate(person.birthday, 1);
-                    DateTime nCheckInTime = Convert.ToDateTime(birthday + " 00:00:00");
+                    // GetPersonMsgW writes the photo to this file. It is read back and deleted below.
+                    string pPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "image.bmp";
 
-                    // With start "20150101" and end "20350101" this gives "2015.01.01-2035.01.01".
-                    // An end of "长期" passes through unchanged, giving "2015.01.01-长期".
-                    validDate = ConvertDate(person.validStart, 2) + "-";
-                    validDate += ConvertDate(person.validEnd, 2);
-                    WriteLog.WriteLogMsg("身份证读的性别:" + person.sex);
-                    // Only the exact text "男" maps to 1; any other sex text, including null, maps
-                    // to 0.
-                    short sex = person.sex == "男" ? (short)1 : (short)0;
-                    if (person.name != null)
+                    //获取身份证信息
+                    code = GetPersonMsgW(ref person, pPath);
+                    if (0 == code)
                     {
-                        //图片显示
-                        if (!String.IsNullOrWhiteSpace(pPath))
-                        {
-                            // The photo is sent Base64-encoded in the image's own format, then the
-                            // file is removed so the next read does not pick up this one.
-                            imgpath = ConvertImageToBase64(System.Drawing.Image.FromFile(pPath));
-                            File.Delete(pPath);
-                        }
-                        // Success shape is {"code":"0","msg":"SUCCESS","data":{...}}. Values are
-                        // inserted exactly as read from the card.
-                        json = "{\"code\":\"0\",\"msg\":\"SUCCESS\",\"data\":{";
-                        json += "\"Name\":\"" + person.name + "\"";
-                        json += ",\"Sex\":\"" + sex.ToString() + "\"";
-                        // Converts the ethnic-group text to its numeric code through the Nations
-                        // table; a null nation is looked up as "".
-                        json += ",\"Folk\":\"" + Nations.InitNation().Where(x => x.Nation == (person.nation ?? "")).First().NationId + "\"";
-                        json += ",\"Born\":\"" + nCheckInTime.ToString() + " 00:00:00\"";
-                        json += ",\"CardNo\":\"" + person.cardId + "\"";
-                        json += ",\"Address\":\"" + person.address + "\"";
-                        json += ",\"Police\":\"" + person.police + "\"";
-                        // Unlike validDate, this uses the raw yyyyMMdd values, e.g.
-                        // "20150101-20350101".
-                        json += ",\"BeginEnd\":\"" + person.validStart + "-" + person.validEnd + "\"";
-                        json += ",\"JPGBuffer\":\"" + imgpath + "\"}}";
+                        // Mode 1 turns "19900102" into "1990-01-02", which is then parsed at midnight.
+                        birthday = ConvertDate(person.birthday, 1);
+                        DateTime nCheckInTime = Convert.ToDateTime(birthday + " 00:00:00");
 
+                        // With start "20150101" and end "20350101" this gives "2015.01.01-2035.01.01".
+                        // An end of "长期" passes through unchanged, giving "2015.01.01-长期".
+                        validDate = ConvertDate(person.validStart, 2) + "-";
+                        validDate += ConvertDate(person.validEnd, 2);
+                        WriteLog.WriteLogMsg("身份证读的性别:" + person.sex);
+                        // Only the exact text "男" maps to 1; any other sex text, including null, maps
+                        // to 0.
+                        short sex = person.sex == "男" ? (short)1 : (short)0;
+                        if (person.name != null)
+                        {
+                            //图片显示
+                            if (!String.IsNullOrWhiteSpace(pPath))
+                            {
+                                // The photo is sent Base64-encoded in the image's own format, then the
+                                // file is removed so the next read does not pick up this one.
+                                using (Image photo = System.Drawing.Image.FromFile(pPath))
+                                {
+                                    imgpath = ConvertImageToBase64(photo);
+                                }
+                                File.Delete(pPath);
+                            }
+                            // Success shape is {"code":"0","msg":"SUCCESS","data":{...}}. Values are
+                            // inserted exactly as read from the card.
+                            json = "{\"code\":\"0\",\"msg\":\"SUCCESS\",\"data\":{";
+                            json += "\"Name\":\"" + person.name + "\"";
+                            json += ",\"Sex\":\"" + sex.ToString() + "\"";
+                            // Converts the ethnic-group text to its numeric code through the Nations
+                            // table; a null nation is looked up as "".
+                            json += ",\"Folk\":\"" + Nations.InitNation().Where(x => x.Nation == (person.nation ?? "")).First().NationId + "\"";
+                            json += ",\"Born\":\"" + nCheckInTime.ToString("yyyy-MM-dd") + " 00:00:00\"";
+                            json += ",\"CardNo\":\"" + person.cardId + "\"";
+                            json += ",\"Address\":\"" + person.address + "\"";
+                            json += ",\"Police\":\"" + person.police + "\"";
+                            // Unlike validDate, this uses the raw yyyyMMdd values, e.g.
+                            // "20150101-20350101".
+                            json += ",\"BeginEnd\":\"" + person.validStart + "-" + person.validEnd + "\"";
+                            json += ",\"JPGBuffer\":\"" + imgpath + "\"}}";
+
+                        }
+                    }
+                    else
+                    {
+                        //读取错误信息
+                        GetErrorTextW(sb, maxErrorTextLen);
+                        // Read failure: the reader's error text is returned in place of JSON.
+                        json = sb.ToString();
                     }
                 }
                 else
                 {
-                    //读取错误信息
                     GetErrorTextW(sb, maxErrorTextLen);
-                    // Read failure: the reader's error text is returned in place of JSON.
                     json = sb.ToString();
                 }
             }
-            else
+            catch
             {
-                GetErrorTextW(sb, maxErrorTextLen);
-                json = sb.ToString();
+                // The reader is closed on a failure too, so that the next read can open it.
+                CloseCardReader();
+                throw;
             }
 
             // The reader is closed after both success and failure. A nonzero close code replaces
@@ -247,12 +259,12 @@ namespace IdSydeDor
         {
             byte[] imageBytes = Convert.FromBase64String(base64String);
 
-            using (MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
-            {
-                ms.Write(imageBytes, 0, imageBytes.Length);
-                Image image = Image.FromStream(ms, true);
-                return image;
-            }
+            // The stream stays open: the image reads from it for as long as it lives.
+            MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length);
+            ms.Write(imageBytes, 0, imageBytes.Length);
+            ms.Position = 0;
+            Image image = Image.FromStream(ms, true);
+            return image;
         }
     }
 }

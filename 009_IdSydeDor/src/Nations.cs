@@ -49,7 +49,7 @@ namespace IdSydeDor
             nations.Add(new NationInfo() { Nation = "景颇", NationId = "28" });
             nations.Add(new NationInfo() { Nation = "柯尔克孜", NationId = "29" });
             nations.Add(new NationInfo() { Nation = "土", NationId = "30" });
-            nations.Add(new NationInfo() { Nation = "达翰尔", NationId = "31" });
+            nations.Add(new NationInfo() { Nation = "达斡尔", NationId = "31" });
             nations.Add(new NationInfo() { Nation = "仫佬", NationId = "32" });
             nations.Add(new NationInfo() { Nation = "羌", NationId = "33" });
             nations.Add(new NationInfo() { Nation = "布朗", NationId = "34" });

@@ -49,22 +49,29 @@ namespace IdSydeDor
             catch (IOException ex) // 说明文件正在被使用
             {
                 // On IOException the file is opened once more and the exception message is written
-                // in place of msg.
-                fs = new FileStream(strLogFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
+                // in place of msg; if that fails too, the entry is dropped.
+                try
+                {
+                    fs?.Close();
+                    fs = new FileStream(strLogFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                    sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
 
-                sw.WriteLine("******************************************************************************************************************************************************");
-                sw.WriteLine("异常：" + ex.Message);
-                sw.WriteLine("时间：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                sw.WriteLine("******************************************************************************************************************************************************");
-                sw.WriteLine();
+                    sw.WriteLine("******************************************************************************************************************************************************");
+                    sw.WriteLine("异常：" + ex.Message);
+                    sw.WriteLine("时间：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    sw.WriteLine("******************************************************************************************************************************************************");
+                    sw.WriteLine();
 
-                sw.Flush();
-                fs.Flush();
-                sw.Close();
-                sw.Dispose();
-                fs.Close();
-                fs.Dispose();
+                    sw.Flush();
+                    fs.Flush();
+                    sw.Close();
+                    sw.Dispose();
+                    fs.Close();
+                    fs.Dispose();
+                }
+                catch (IOException)
+                {
+                }
             }
         }
         /// <summary>

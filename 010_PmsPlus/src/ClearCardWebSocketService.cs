@@ -53,7 +53,7 @@ namespace PmsPlus
             strLockEndTime = "0";
             strPhone = "0";
             //格式化参数
-            strReceive = "{\"Obj\":\"" + "lock" + "\"" + ",\"LockType\":\"" + PubCom.CurrentLockType + "\",\"Fun\":\"cancelcard\"" + ",\"Room_Data\":{ \"FloorNo\":\"" + strLockBeginTime + "\",\"RoomNo\":\"" + strRoomNumber + "\",\"Stime\":\"" + strLockEndTime + "\"," + "\"Etime\":\"" + strPhone + "\",\"ArrSdate\":\"" + strLockEndTime + "\"}}";
+            strReceive = "{\"Obj\":\"" + "lock" + "\"" + ",\"LockType\":\"" + PubCom.CurrentLockType + "\",\"Fun\":\"cancelcard\"" + ",\"Room_Data\":{ \"FloorNo\":\"" + strLockBeginTime + "\",\"RoomNo\":" + JsonConvert.ToString(strRoomNumber) + ",\"Stime\":\"" + strLockEndTime + "\"," + "\"Etime\":\"" + strPhone + "\",\"ArrSdate\":\"" + strLockEndTime + "\"}}";
 
             WriteLog.WriteLogMsg("读卡测试");
             WriteLog.WriteLogMsg("接收到的json数据：" + strReceive);
@@ -79,10 +79,11 @@ namespace PmsPlus
                     {
                         objResult = adoStream.InvokeMethod("init", new Object[] { strReceive });
                         strResult = objResult.ToString();
-                        if (!strResult.Contains("0"))
+                        if (JObject.Parse(strResult)["code"].ToString() != "0")
                         {
                             response.errcode = ErrorCodeConstant.INITDEVICERROR;
                             response.errmsg = "初始化失败";
+                            return response;
                         }
                         else
                         {
@@ -113,7 +114,7 @@ namespace PmsPlus
                 lockNo = jObjectResult["lockNo"].ToString().Trim();
                 if (code == "0")
                 {
-                    response.data = "{\"lockNum\":\"" + lockNo + "\",\"serialNum\":\"" + lockNo + "\"}";
+                    response.data = JsonConvert.SerializeObject(new { lockNum = lockNo, serialNum = lockNo });
                 }
                 else
                 {

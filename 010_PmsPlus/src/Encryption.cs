@@ -18,7 +18,7 @@ namespace PmsPlus
         public static string HmacSHA256(string secret, string signKey)
         {
             string signRet = string.Empty;
-            HMACSHA256 mac = new HMACSHA256(Encoding.UTF8.GetBytes(secret));
+            using HMACSHA256 mac = new HMACSHA256(Encoding.UTF8.GetBytes(secret));
             return Convert.ToBase64String(mac.ComputeHash(Encoding.UTF8.GetBytes(signKey)));
         }
 
@@ -37,12 +37,12 @@ namespace PmsPlus
                     return null;
                 }
                 var strBytes = Encoding.UTF8.GetBytes(str);
-                RijndaelManaged rijndaelCipher = new RijndaelManaged();
+                using RijndaelManaged rijndaelCipher = new RijndaelManaged();
                 rijndaelCipher.Key = Encoding.UTF8.GetBytes(key);
                 //设置密钥
                 rijndaelCipher.Mode = CipherMode.ECB;
                 rijndaelCipher.Padding = PaddingMode.PKCS7;
-                ICryptoTransform transform = rijndaelCipher.CreateEncryptor();
+                using ICryptoTransform transform = rijndaelCipher.CreateEncryptor();
                 byte[] cipherBytes = transform.TransformFinalBlock(strBytes, 0, strBytes.Length);
                 //獲取加密後的二進制數據
                 string cipherText = Convert.ToBase64String(cipherBytes, 0, cipherBytes.Length);
@@ -69,12 +69,12 @@ namespace PmsPlus
                     return null;
                 }
                 byte[] strBytes = Convert.FromBase64String(str);
-                RijndaelManaged rijndaelCipher = new RijndaelManaged();
+                using RijndaelManaged rijndaelCipher = new RijndaelManaged();
                 rijndaelCipher.Key = Encoding.UTF8.GetBytes(key);
                 //設置密鑰
                 rijndaelCipher.Mode = CipherMode.ECB;
                 rijndaelCipher.Padding = PaddingMode.PKCS7;
-                ICryptoTransform transform = rijndaelCipher.CreateDecryptor();
+                using ICryptoTransform transform = rijndaelCipher.CreateDecryptor();
                 //解密后的  
                 byte[] plainText = transform.TransformFinalBlock(strBytes, 0, strBytes.Length);
                 //返回新的字符串  

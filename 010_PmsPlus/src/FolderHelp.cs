@@ -32,10 +32,6 @@ namespace PmsPlus
 
                     folderHelp.theFolder = nextFolder[i];
 
-                    //遍历 根文件夹所有任文件
-                    arrFile = folderHelp.theFolder.GetFiles();
-                    for (int j = 0; j < arrFile.Length; j++)
-                    { Com.fileList.Add(arrFile[j].FullName); }
                     folderHelp.getAllFilePathName(folderHelp);
 
                 }

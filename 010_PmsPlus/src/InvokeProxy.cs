@@ -95,7 +95,7 @@ namespace PmsPlus
             //得到type
             Type type = MyAssembly.GetType(nameSpace);
             //获得类型的方法
-            MethodInfo method = type.GetMethod(methodName);
+            MethodInfo method = type?.GetMethod(methodName);
 
             if (method == null)
             {

@@ -63,7 +63,7 @@ namespace PmsPlus
            
 
             //格式化参数
-            strReceive = "{\"Obj\":\"" + "lock" + "\"" + ",\"LockType\":\"" + PubCom.CurrentLockType + "\",\"Fun\":\"makecard\"" + ",\"Room_Data\":{ \"FloorNo\":\"" + 0 + "\",\"RoomNo\":\"" + strRoomNumber + "\",\"Stime\":\"" + strLockBeginTime + "\"," + "\"Etime\":\"" + strLockEndTime + "\",\"ArrSdate\":\"" + strLockBeginTime + "\",\"Phone\":\"" + strPhone + "\"}}";
+            strReceive = "{\"Obj\":\"" + "lock" + "\"" + ",\"LockType\":\"" + PubCom.CurrentLockType + "\",\"Fun\":\"makecard\"" + ",\"Room_Data\":{ \"FloorNo\":\"" + 0 + "\",\"RoomNo\":" + JsonConvert.ToString(strRoomNumber) + ",\"Stime\":" + JsonConvert.ToString(strLockBeginTime) + "," + "\"Etime\":" + JsonConvert.ToString(strLockEndTime) + ",\"ArrSdate\":" + JsonConvert.ToString(strLockBeginTime) + ",\"Phone\":" + JsonConvert.ToString(strPhone) + "}}";
             WriteLog.WriteLogMsg("制卡参数：" + strReceive);
 
             string strResult = string.Empty;
@@ -79,10 +79,11 @@ namespace PmsPlus
                 {
                     objResult = adoStream.InvokeMethod("init", new Object[] { strReceive });
                     strResult = objResult.ToString();
-                    if (!strResult.Contains("0"))
+                    if (JObject.Parse(strResult)["code"].ToString() != "0")
                     {
                         response.errcode = ErrorCodeConstant.INITDEVICERROR;
                         response.errmsg = "初始化失败";
+                        return response;
                     }
                     else
                     {
@@ -114,7 +115,7 @@ namespace PmsPlus
             lockNo = jObjectResult["lockNo"].ToString().Trim();
             if (code == "0")
             {
-                response.data = "{\"lockNum\":\"" + lockNo + "\",\"serialNum\":\"" + lockNo + "\"}";
+                response.data = JsonConvert.SerializeObject(new { lockNum = lockNo, serialNum = lockNo });
             }
             else
             {

@@ -111,18 +111,18 @@ namespace PmsPlus
                     Type ObjType = Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType);
                     object obj = Activator.CreateInstance(ObjType);
                     Variant PmsReader = Variant.CreateInstance(obj);
-                    // Init runs only once per installation: after a result containing "0" isInit
+                    // Init runs only once per installation: after a result with code "0" isInit
                     // is written back as 1, so later calls skip straight to ReadCard.
                     if (gflag == 1 && isInit == 0)
                     {
                         objResult = PmsReader.InvokeMethod("init", new object[] { data });
                         result = objResult.ToString();
-                        // A failed init sets an error but does not return, so ReadCard still runs
-                        // and a successful read can leave the init error in the response.
-                        if (!result.Contains("0"))
+                        // A failed init answers with the init error; ReadCard does not run.
+                        if (JObject.Parse(result)["code"].ToString() != "0")
                         {
                             response.errcode = ErrorCodeConstant.INITDEVICERROR;
                             response.errmsg = "初始化失败";
+                            return response;
                         }
                         else
                         {
@@ -158,7 +158,7 @@ namespace PmsPlus
                 if (resCode == "0")
                 {
                     // The same card number fills both lockNum and serialNum.
-                    response.data = "{\"lockNum\":\"" + cardNum + "\",\"serialNum\":\"" + cardNum + "\"}";
+                    response.data = JsonConvert.SerializeObject(new { lockNum = cardNum, serialNum = cardNum });
                 }
                 else
                 {

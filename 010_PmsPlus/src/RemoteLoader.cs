@@ -51,11 +51,12 @@ namespace PmsPlus
                 return resultStr;
             }
             Type type = _assembly.GetType(typeName);
+            if (type == null) return resultStr;
             object instance = Activator.CreateInstance(type);
             MethodInfo method = type.GetMethod(methodName);
             if (method != null)
             {
-                resultStr = method.Invoke(instance, param).ToString();
+                resultStr = method.Invoke(instance, param)?.ToString();
             }
 
             return resultStr;

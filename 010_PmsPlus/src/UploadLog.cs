@@ -41,7 +41,7 @@ namespace PmsPlus
                 PubCom.mac = GetMacAddress();
             }
             string content = logContent.Replace("\\", "_");
-            string postData = "{\"registerCode\":\"" + PubCom.auth + "\",\"logContent\":\"" + content + "\",\"logType\":\"" + logtyp.ToString() + "\",\"logStatus\":\"" + status.ToString() + "\",\"logBussinessType\":\"" + bussinessType.ToString() + "\",\"roomNo\":\"" + roomNo + "\",\"mac\":\"" + PubCom.mac + "\"}";
+            string postData = JsonConvert.SerializeObject(new { registerCode = PubCom.auth, logContent = content, logType = logtyp.ToString(), logStatus = status.ToString(), logBussinessType = bussinessType.ToString(), roomNo, mac = PubCom.mac });
             string response = HttpRequest.HttpPostFormWithToen(uploadUrl, postData);
             JObject result = (JObject)JToken.ReadFrom(new JsonTextReader(new StringReader(response)));
             if (result["code"].ToString() == "200")

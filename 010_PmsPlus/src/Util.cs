@@ -47,8 +47,8 @@ namespace PmsPlus
             {
                 Encoding = Encoding.Default
             };
-            var zip = Ionic.Zip.ZipFile.Read(zipPath, options);
-            zip.ExtractAll(destinationDirectoryName, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+            using var zip = Ionic.Zip.ZipFile.Read(zipPath, options);
+            zip.ExtractAll(destinationDirectoryName, overwrite ? Ionic.Zip.ExtractExistingFileAction.OverwriteSilently : Ionic.Zip.ExtractExistingFileAction.DoNotOverwrite);
             zip.Dispose();
         }
         #endregion
@@ -299,11 +299,11 @@ namespace PmsPlus
         {
             try
             { 
-                return _objType.InvokeMember(methodName, BindingFlags.InvokeMethod | BindingFlags.Public, null, _obj, parameters);
+                return _objType.InvokeMember(methodName, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, _obj, parameters);
             }
             catch
             {
-                return null;
+                throw;
             }
         }
 

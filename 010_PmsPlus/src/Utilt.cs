@@ -34,7 +34,15 @@ namespace  PmsPlus
             bool flag = false;//标记是否下载成功  
             long startPosition = 0;     // 上次下载的文件起始位置  
             FileStream writeStream;     // 写入本地文件流  
-            string upD = GetInfo(url);
+            string upD;
+            try
+            {
+                upD = GetInfo(url);
+            }
+            catch (WebException)
+            {
+                upD = "无法检测";
+            }
             if (upD == "无法检测" || Convert.ToDouble(upD) <= 0)
             {
                 message = "远程文件不存在";
@@ -62,7 +70,7 @@ namespace  PmsPlus
                     myRequest.AddRange((int)startPosition);//设置Range值,定义远程文件读取位置    
                 }
 
-                Stream readStream = myRequest.GetResponse().GetResponseStream();
+                using Stream readStream = myRequest.GetResponse().GetResponseStream();
 
                 byte[] btArray = new byte[512];//缓冲区   
                 int contentSize = readStream.Read(btArray, 0, btArray.Length);//循环取缓冲区中的数据到流里      
@@ -189,7 +197,7 @@ namespace  PmsPlus
             message = string.Empty;
             try
             {
-                ZipInputStream s = new ZipInputStream(System.IO.File.Open(zipName.Trim(), System.IO.FileMode.Open, System.IO.FileAccess.Read));
+                using ZipInputStream s = new ZipInputStream(System.IO.File.Open(zipName.Trim(), System.IO.FileMode.Open, System.IO.FileAccess.Read));
                 ZipEntry theEntry;
                 string paths = " ";
                 while ((theEntry = s.GetNextEntry()) != null)
@@ -234,7 +242,7 @@ namespace  PmsPlus
                         if (fileName != String.Empty && !fileName.Contains("Setting"))
                         {
                             //创建输出文件
-                            FileStream streamWriter = File.Create(filePath + "\\" + fileName);
+                            using FileStream streamWriter = File.Create(filePath + "\\" + fileName);
                             int size = 2048;
                             byte[] data = new byte[2048];
                             while (true)

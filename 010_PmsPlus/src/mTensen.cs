@@ -132,9 +132,8 @@ namespace PmsPlus
             {
                 resultstr = "腾信身份证阅读器读身份证失败:" + err.Message;
 
-                // Read failures use code -11, and the error text is also inserted without
-                // escaping.
-                resultstr = "{\"code\":\"-11\",\"msg\":\"" + resultstr + "\",\"data\":null}";
+                // Read failures use code -11.
+                resultstr = "{\"code\":\"-11\",\"msg\":" + JsonConvert.ToString(resultstr) + ",\"data\":null}";
                 return resultstr;
             }
         }

@@ -31,7 +31,7 @@ namespace PmsPlus
                 // The jar path is relative to the jdk\bin directory set by the cd line above.
                 writeBATFile(url, "java -jar dependency\\PrintClient.jar " + urlArg);
                 WriteLog.WriteLogMsg("java -jar dependency\\PrintClient.jar " + urlArg);
-                Process p = new Process();
+                using Process p = new Process();
                 string pathString = AppDomain.CurrentDomain.BaseDirectory + "PrintTool\\cmd_java\\";
                 p.StartInfo.WorkingDirectory = pathString;
                 // Resolved against WorkingDirectory; the name differs in case from javaPrint.bat,

@@ -96,7 +96,7 @@ int SDT_ReadBaseMsg(int port, unsigned char *ch, unsigned int *chlen, unsigned c
         u16(ch, 120, 2, sex);
         u16(ch, 122, 30, c.f[IDNO]);
         u16(ch, 152, 6, c.f[NATION]);
-        u16(ch, 158, 30, c.f[NAME]);
+        conv("UTF-16LE", c.f[NAME], (char *)ch + 158, 30); /* padded with zero bytes */
         u16(ch, 188, 16, c.f[FROM]);
         u16(ch, 204, 16, c.f[TO]);
         u16(ch, 220, 16, c.f[BIRTH]);

@@ -105,9 +105,9 @@ namespace IJinlun_new
             //函数：卡认证
             res = Authenticate();
             WriteLog.WriteLogMsg("卡认证结果：" + res);
-            // On this path CloseComm is not called before returning, unlike the read-failure path.
             if (res != 1)
             {
+                CloseComm();
                 Console.WriteLine("卡认证失败");
                 WriteLog.WriteLogMsg("阅读机具未连接:卡认证" + res);
                 ids = "{\"code\":\"-1\",\"msg\":\"卡认证失败，请重新放卡\",\"data\":\"卡认证失败，请重新放卡\"}";
@@ -147,13 +147,14 @@ namespace IJinlun_new
                         String jpgPath = Directory.GetCurrentDirectory() + "\\IdJingLun\\photo.bmp";
                         if (File.Exists(jpgPath))
                         {
-                            Bitmap bitmap = new Bitmap(jpgPath);
+                            using Bitmap bitmap = new Bitmap(jpgPath);
 
                             string newJpgPath = Directory.GetCurrentDirectory() + "\\IdJingLun\\photo.jpg";
                             // The bitmap is re-encoded as photo.jpg and then read back, so the
                             // Base64 text holds JPEG bytes.
                             SaveJPG100(bitmap, newJpgPath);
-                            convertstr = ConvertImageToBase64(Image.FromFile(newJpgPath));
+                            using Image photo = Image.FromFile(newJpgPath);
+                            convertstr = ConvertImageToBase64(photo);
                         }
                     }
                     catch
@@ -232,15 +233,15 @@ namespace IJinlun_new
         {
             // Convert.FromBase64String throws FormatException on text that is not valid Base64.
             Byte[] arr = Convert.FromBase64String(base64String);
-            using (MemoryStream ms = new MemoryStream(arr))
-            {
-                ms.Write(arr, 0, arr.Length);
-                //使用嵌入的颜色管理信息生成图像
-                Image returnImg = System.Drawing.Image.
+            // The stream stays open: the image reads from it for as long as it lives.
+            MemoryStream ms = new MemoryStream(arr);
+            ms.Write(arr, 0, arr.Length);
+            ms.Position = 0;
+            //使用嵌入的颜色管理信息生成图像
+            Image returnImg = System.Drawing.Image.
 
-                FromStream(ms, true);
-                return returnImg;
-            }
+            FromStream(ms, true);
+            return returnImg;
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace IJinlun_new
             Nationcol.Add(new NationInfo() { Nation = "景颇", NationId = "28" });
             Nationcol.Add(new NationInfo() { Nation = "柯尔克孜", NationId = "29" });
             Nationcol.Add(new NationInfo() { Nation = "土", NationId = "30" });
-            Nationcol.Add(new NationInfo() { Nation = "达翰尔", NationId = "31" });
+            Nationcol.Add(new NationInfo() { Nation = "达斡尔", NationId = "31" });
             Nationcol.Add(new NationInfo() { Nation = "仫佬", NationId = "32" });
             Nationcol.Add(new NationInfo() { Nation = "羌", NationId = "33" });
             Nationcol.Add(new NationInfo() { Nation = "布朗", NationId = "34" });

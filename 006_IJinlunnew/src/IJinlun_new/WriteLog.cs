@@ -54,22 +54,28 @@ FileAccess.Write, FileShare.ReadWrite);
             }
             catch (IOException e)//捕捉IO异常
             {
-                // The fallback reopens the same file. If that open fails again, the exception is
-                // not caught here and reaches the caller.
-                fs = new FileStream(path, FileMode.Append,
+                // The fallback reopens the same file; if that fails too, the entry is dropped.
+                try
+                {
+                    fs?.Close();
+                    fs = new FileStream(path, FileMode.Append,
 FileAccess.Write, FileShare.ReadWrite);
-                sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
-                sw.WriteLine("******************************************************************************************************************************************************");
-                sw.WriteLine("异常：" + e.Message);
-                sw.WriteLine("时间：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                sw.WriteLine("******************************************************************************************************************************************************");
-                sw.WriteLine();//写空行
-                sw.Flush();
-                fs.Flush();
-                sw.Close();//关闭此实例
-                sw.Dispose();
-                fs.Close();
-                fs.Dispose();
+                    sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
+                    sw.WriteLine("******************************************************************************************************************************************************");
+                    sw.WriteLine("异常：" + e.Message);
+                    sw.WriteLine("时间：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    sw.WriteLine("******************************************************************************************************************************************************");
+                    sw.WriteLine();//写空行
+                    sw.Flush();
+                    fs.Flush();
+                    sw.Close();//关闭此实例
+                    sw.Dispose();
+                    fs.Close();
+                    fs.Dispose();
+                }
+                catch (IOException)
+                {
+                }
                 return;
             }
         }

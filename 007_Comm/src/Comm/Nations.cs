@@ -17,7 +17,7 @@ namespace Comm
                 new NationInfo{Nation="哈萨克族",NationId="17"}, new NationInfo{Nation="傣族",NationId="18"}, new NationInfo{Nation="黎族",NationId="19"}, new NationInfo{Nation="傈僳族",NationId="20"},
                 new NationInfo{Nation="佤族",NationId="21"}, new NationInfo{Nation="畲族",NationId="22"}, new NationInfo{Nation="高山族",NationId="23"}, new NationInfo{Nation="拉祜族",NationId="24"},
                 new NationInfo{Nation="水族",NationId="25"}, new NationInfo{Nation="东乡族",NationId="26"}, new NationInfo{Nation="纳西族",NationId="27"}, new NationInfo{Nation="景颇族",NationId="28"},
-                new NationInfo{Nation="柯尔克孜族",NationId="29"}, new NationInfo{Nation="土族",NationId="30"}, new NationInfo{Nation="达翰尔族",NationId="31"}, new NationInfo{Nation="仫佬族",NationId="32"},
+                new NationInfo{Nation="柯尔克孜族",NationId="29"}, new NationInfo{Nation="土族",NationId="30"}, new NationInfo{Nation="达斡尔族",NationId="31"}, new NationInfo{Nation="仫佬族",NationId="32"},
                 new NationInfo{Nation="羌族",NationId="33"}, new NationInfo{Nation="布朗族",NationId="34"}, new NationInfo{Nation="撒拉族",NationId="35"}, new NationInfo{Nation="毛南族",NationId="36"},
                 new NationInfo{Nation="仡佬族",NationId="37"}, new NationInfo{Nation="锡伯族",NationId="38"}, new NationInfo{Nation="阿昌族",NationId="39"}, new NationInfo{Nation="普米族",NationId="40"},
                 new NationInfo{Nation="塔吉克族",NationId="41"}, new NationInfo{Nation="怒族",NationId="42"}, new NationInfo{Nation="乌孜别克族",NationId="43"}, new NationInfo{Nation="俄罗斯族",NationId="44"},

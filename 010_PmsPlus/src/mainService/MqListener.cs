@@ -25,15 +25,15 @@ namespace PmsPlus.mainService
         private MqListener()
         {
             mqEnable = false;
-            string url = $"{Consts.MqConfigURL}?now={DateTime.UtcNow}";
-            var encryptionConfig = new HttpClient().GetStringAsync(url).Result;
-            encryptionConfig = Encryption.AesDecrypt(encryptionConfig);
-            log.Info("mq config received");
-
-            var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(encryptionConfig);
-
             try
             {
+                string url = $"{Consts.MqConfigURL}?now={DateTime.UtcNow}";
+                var encryptionConfig = new HttpClient().GetStringAsync(url).Result;
+                encryptionConfig = Encryption.AesDecrypt(encryptionConfig);
+                log.Info("mq config received");
+
+                var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(encryptionConfig);
+
                 _password = dictionary["password"];
                 _port = Convert.ToInt32(dictionary["port"]);
                 _hostName = dictionary["hostName"];
@@ -93,10 +93,19 @@ namespace PmsPlus.mainService
         private void StartListen()
         {
             if (!mqEnable) return;
-            var channel = ConnectionFactory.CreateConnection().CreateModel();
+            try
+            {
+                var channel = ConnectionFactory.CreateConnection().CreateModel();
 
-            PoliceConsumer(channel);
-            ThirdProductConsumer(channel);
+                PoliceConsumer(channel);
+                ThirdProductConsumer(channel);
+            }
+            catch (Exception e)
+            {
+                Trace.WriteLine(e);
+                MessageBox.Show("对接公安模块出现异常情况, 请联系软件开发商");
+                return;
+            }
 
             log.Info("start mqlistener success");
         }

@@ -39,6 +39,7 @@ namespace PmsPlus.mainService
             };
             Trace.WriteLine(body);
             message = proxyObj.Invoke(actionType, objArray_Parameter, "PoliceNamePace.PoliceInterFaceInvoke");
+            guestid = (string)objArray_Parameter[2];
             Trace.WriteLine(message);
             ResetFPCR();
             return new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, guestid);

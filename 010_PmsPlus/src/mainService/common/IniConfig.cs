@@ -79,7 +79,7 @@ namespace PmsPlus.mainService.common
         /// <param name="name"></param>
         public override void DeleteValue(string section, string name)
         {
-            WriteValue(section, name, "");
+            WritePrivateProfileString(section, name, null, _mFileName);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace PmsPlus.mainService.common
         public override string ReadValue(string section, string name)
         {
             var machineKey = Registry.LocalMachine;
-            var subKey = machineKey.CreateSubKey(RootConfigRegistryPath + "\\" + section);
+            using var subKey = machineKey.CreateSubKey(RootConfigRegistryPath + "\\" + section);
             if (subKey == null)
             {
                 return "";
@@ -34,7 +34,7 @@ namespace PmsPlus.mainService.common
         public override void WriteValue(string section, string name, string strVal)
         {
             var machineKey = Registry.LocalMachine;
-            var subKey = machineKey.CreateSubKey(RootConfigRegistryPath + "\\" + section);
+            using var subKey = machineKey.CreateSubKey(RootConfigRegistryPath + "\\" + section);
             if (subKey == null)
             {
                 return;
@@ -45,7 +45,8 @@ namespace PmsPlus.mainService.common
 
         public override void DeleteValue(string section, string name)
         {
-            WriteValue(section, name, "");
+            using var subKey = Registry.LocalMachine.OpenSubKey(RootConfigRegistryPath + "\\" + section, true);
+            subKey?.DeleteValue(name, false);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace PmsPlus.mainService.server
             {
                 var lockNum = lockerParamInfo.ContainsKey("LockNum") ? lockerParamInfo["LockNum"] as String : string.Empty;
                 var serialNum = lockerParamInfo.ContainsKey("LockNum") && lockerParamInfo["LockNum"] != null ? lockerParamInfo["LockNum"] as String : data;
-                data = "{\"lockNum\":\"" + lockNum + "\",\"serialNum\":\"" + serialNum + "\"}";
+                data = JsonConvert.SerializeObject(new { lockNum, serialNum });
             }
             WriteLog.WriteLogMsg("MELREVIOCurrencyLockCardWebSocketService invoke end: " + data);
             response.data = data;

@@ -29,12 +29,17 @@ namespace PmsPlus.mainService.server
             var interfaceTypes = Config.IniConfig.ReadValue("kekong", "type").Split(',')
                 .Select(s => s.Trim())
                 .Where(s => !string.IsNullOrWhiteSpace(s));
+            var response = new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
             foreach (var interfaceType in interfaceTypes)
             {
-                CallKeKong(absolutePath, interfaceType, data);
+                var result = CallKeKong(absolutePath, interfaceType, data);
+                if (result.errcode != ErrorCodeConstant.OKCODE)
+                {
+                    response = result;
+                }
             }
 
-            return new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
+            return response;
         }
 
         private static ResponseInfo CallKeKong(string absolutePath, string interfaceType, Hashtable data)
