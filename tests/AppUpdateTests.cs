@@ -19,10 +19,7 @@ namespace Tests
         /// <summary>Lays AppUpdate out in a new folder with Setting.ini and a PMSPlus.exe that notes its start; runs it against api.</summary>
         static string RunAppUpdate(string api)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "pms_update_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (string file in Directory.GetFiles(Pms.Repo + "001_AppUpdate/bin/Debug"))
-                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            string dir = Pms.CopyOfBuild("001_AppUpdate/bin/Debug");
             File.WriteAllText(Path.Combine(dir, "Setting.ini"), "[Setting]\nbbid=1.0\nauth=ABC123\n");
             string config = Path.Combine(dir, "AppUpdate.exe.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace(" https://api.vendor.example/cc/", api + "cc/").Replace("http://files.vendor.example/", api));

@@ -45,6 +45,16 @@ namespace Tests
             Thread.Sleep(500);
         }
 
+        /// <summary>Copies the files of a build folder (under the repository) into a new folder; gives its path.</summary>
+        public static string CopyOfBuild(string buildFolder)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "pms_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Repo + buildFolder))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            return dir;
+        }
+
         /// <summary>Starts the cloud stand-in on a free port; gives its base URL.</summary>
         public static string StartCloud(out string log, string files = null, string options = "")
         {

@@ -48,7 +48,8 @@ namespace Tests
                     Thread.Sleep(200);
                     Assert.Equal(new[] { "CCC;EAHEARTBEAT;AM1", "CCA;EA1;CO202110271400;GR", "CCC; EA1;" }, File.ReadAllLines(log));
                     // each click closes its connection (/proc/net/tcp: remote port 14000 = 36B0, state 01 established)
-                    Assert.DoesNotContain(File.ReadAllLines("/proc/net/tcp"), l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[2].EndsWith(":36B0") && l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[3] == "01");
+                    var sockets = File.ReadAllLines("/proc/net/tcp").Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    Assert.DoesNotContain(sockets, s => s[2].EndsWith(":36B0") && s[3] == "01");
                 }
                 finally
                 {
