@@ -19,7 +19,7 @@ namespace Tests
         /// <summary>Lays AppUpdate out in a new folder with Setting.ini and a PMSPlus.exe that notes its start; runs it against api.</summary>
         static string RunAppUpdate(string api)
         {
-            string dir = Pms.CopyOfBuild("001_AppUpdate/bin/Debug");
+            string dir = Pms.CopyOfBuild("AppUpdate/bin/Debug");
             File.WriteAllText(Path.Combine(dir, "Setting.ini"), "[Setting]\nbbid=1.0\nauth=ABC123\n");
             string config = Path.Combine(dir, "AppUpdate.exe.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace(" https://api.vendor.example/cc/", api + "cc/").Replace("http://files.vendor.example/", api));
