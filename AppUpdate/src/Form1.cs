@@ -1,11 +1,7 @@
-using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Configuration;
@@ -40,15 +36,11 @@ namespace AppUpdate
             try
             {
                 string str = string.Empty;
-                string settingIniPath = string.Empty;
-                string bbid = string.Empty;
-                string plusVersion = string.Empty;
-
-                settingIniPath = Application.StartupPath + @"\Setting.ini";
+                string settingIniPath = Application.StartupPath + @"\Setting.ini";
                 WriteLog.WriteLogMsg("setting路徑：" + settingIniPath);
                 IniFile configIni = new IniFile(settingIniPath);
 
-                bbid = configIni.IniReadValue("Setting", "bbid");
+                string bbid = configIni.IniReadValue("Setting", "bbid");
                 WriteLog.WriteLogMsg("本地版本号：" + bbid);
                 string registerCode = "";
 
@@ -86,22 +78,17 @@ namespace AppUpdate
                     UpdateAchieved = true;
                 }
 
-                string url_bbid = string.Empty; //下载的安装包路径  
-                string saveFileName = string.Empty;//包存全路径
-                plusVersion = jsonAll["data"]["plusVersion"].ToString();
+                string plusVersion = jsonAll["data"]["plusVersion"].ToString();
 
                 if (bbid != plusVersion)
                 {
-                    string settingIniPath1 = string.Empty;
-                    settingIniPath1 = Application.StartupPath + @"\Setting.ini";
-                    WriteLog.WriteLogMsg("setting路徑：" + settingIniPath1);
-                    IniFile configIni1 = new IniFile(settingIniPath1);
-                    url_bbid = FileURL + "pms/plusMainProgram/" + plusVersion + "PMSPlus.zip";
-                    saveFileName = Application.StartupPath + @"\PMSPlus.zip";//安装目录技下载后保存文件
-                    DownFileHelper myDll = new DownFileHelper();
+                    WriteLog.WriteLogMsg("setting路徑：" + settingIniPath);
+                    string url_bbid = FileURL + "pms/plusMainProgram/" + plusVersion + "PMSPlus.zip"; //下载的安装包路径  
+                    string saveFileName = Application.StartupPath + @"\PMSPlus.zip";//安装目录技下载后保存文件
+                    DownFileHelper downFileHelper = new DownFileHelper();
                     string outStr = "";
-                    myDll.Download(url_bbid, saveFileName, out outStr);
-                    myDll.ZipToFile(Application.StartupPath + @"\PMSPlus.zip", Application.StartupPath, out outStr);
+                    downFileHelper.Download(url_bbid, saveFileName, out outStr);
+                    downFileHelper.ZipToFile(Application.StartupPath + @"\PMSPlus.zip", Application.StartupPath, out outStr);
 
                     configIni.IniWriteValue("Setting", "bbid", plusVersion);
                 }
@@ -112,14 +99,11 @@ namespace AppUpdate
             }
             finally
             {
-                string installDir = string.Empty;
-                installDir = Application.StartupPath;//安装目录 
-                string plusEXE = string.Empty;
-                plusEXE = Application.StartupPath + @"\PMSPlus.exe";//主程序
+                string installDir = Application.StartupPath;//安装目录 
+                string plusEXE = Application.StartupPath + @"\PMSPlus.exe";//主程序
                 if (File.Exists(plusEXE) && !UpdateAchieved)
                 {
-                    Process p = null;
-                    p = new System.Diagnostics.Process();
+                    Process p = new Process();
 
                     p.StartInfo.WorkingDirectory = installDir;
                     p.StartInfo.FileName = @"PMSPlus.exe";
@@ -132,10 +116,9 @@ namespace AppUpdate
 
         public void writeBATFile(string path, string fileContent)
         {
-            string BATFilePath = path;
-            StreamWriter swFromCSharp = System.IO.File.AppendText(path);
-            swFromCSharp.WriteLine(fileContent);
-            swFromCSharp.Close();
+            StreamWriter sw = File.AppendText(path);
+            sw.WriteLine(fileContent);
+            sw.Close();
         }
 
         public void createBatFile(string filePath)
@@ -146,8 +129,8 @@ namespace AppUpdate
             }
             if (!File.Exists(filePath))//创建新的bat文件
             {
-                FileStream fs1 = new FileStream(filePath, FileMode.Create, FileAccess.Write);//创建写入文件，不存在则创建
-                fs1.Close();
+                FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);//创建写入文件，不存在则创建
+                fs.Close();
             }
         }
 
