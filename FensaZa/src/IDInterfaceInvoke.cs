@@ -23,12 +23,12 @@ namespace FensaZa
             try
             {
                 Hashtable hashTable = new Hashtable();
-                Idport Py = new Idport();
+                Idport idport = new Idport();
                 // A return of 1 means success for InitComm, Authenticate and Read_Content; any
                 // other value is treated as failure.
-                int RetEeadCardDataInit = IGuoTeng.InitComm(Py.ModeByHardface(Comm.ShengTypes.Eb509, port));
+                int RetReadCardDataInit = IGuoTeng.InitComm(idport.ModeByHardface(Comm.ShengTypes.Eb509, port));
 
-                if (RetEeadCardDataInit.Equals(1))
+                if (RetReadCardDataInit.Equals(1))
                 {
                     int RetAuthenticate = IGuoTeng.Authenticate();
                     if (RetAuthenticate.Equals(1))
@@ -36,12 +36,12 @@ namespace FensaZa
                         byte[] byteInfo = null;
                         // Read_Content(1) must succeed before the field getters or the photo file
                         // are used, since those only read what it loaded.
-                        int RetEeadCardData = IGuoTeng.Read_Content(1);
+                        int RetReadCardData = IGuoTeng.Read_Content(1);
                         //获取照片bmp文件存储路径
                         string bPath = System.Environment.CurrentDirectory + "\\ZP.bmp";
                         // The photo is read from ZP.bmp in the current directory, so changing the
                         // working directory moves where the file is looked for.
-                        if (RetEeadCardData.Equals(1))
+                        if (RetReadCardData.Equals(1))
                         {
                             if (!string.IsNullOrEmpty(bPath))
                             {
@@ -113,107 +113,98 @@ namespace FensaZa
 
         private static string GetName()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
+            byte[] bytes = new byte[100];
             // The getter fills at most 100 bytes and returns how many it wrote; only that count is
             // decoded.
-            int addr = IGuoTeng.GetPeopleName(byteAddress, 100);
+            int length = IGuoTeng.GetPeopleName(bytes, 100);
             // GB2312 is used because the text fields arrive as GB2312 bytes; decoding them as
             // UTF-8 would garble Chinese names.
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
             // Sizing the array with GetCharCount handles multi-byte characters: 4 bytes of two
             // Chinese characters become 2 chars.
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetSex()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetPeopleSex(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetPeopleSex(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetPeopleNation()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetPeopleNation(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetPeopleNation(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetPeopleBirthday()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetPeopleBirthday(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetPeopleBirthday(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetPeopleAddress()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetPeopleAddress(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetPeopleAddress(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetPeopleIDCode()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetPeopleIDCode(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetPeopleIDCode(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetDepartment()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetDepartment(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetDepartment(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetStartDate()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetStartDate(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetStartDate(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
 
         private static string GetEndDate()
         {
-            byte[] byteAddress = null;
-            byteAddress = new byte[100];
-            int addr = IGuoTeng.GetEndDate(byteAddress, 100);
+            byte[] bytes = new byte[100];
+            int length = IGuoTeng.GetEndDate(bytes, 100);
             Encoding aEncoding = Encoding.GetEncoding("gb2312");
-            char[] chAddress = new char[aEncoding.GetCharCount(byteAddress, 0, addr)];
-            aEncoding.GetChars(byteAddress, 0, addr, chAddress, 0);
-            return new string(chAddress);
+            char[] chars = new char[aEncoding.GetCharCount(bytes, 0, length)];
+            aEncoding.GetChars(bytes, 0, length, chars, 0);
+            return new string(chars);
         }
     }
 }
