@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 
-using System.IO;
 using System.Collections;
 
 namespace IdXingZhongxing
@@ -22,10 +20,8 @@ namespace IdXingZhongxing
         /// <returns>成功返回 Success，否则返回错误信息</returns>
         public string ReadCardId(string port, out Hashtable ht)
         {
-            byte[] arrPhoto = new byte[255];
-
-            Comm.Idport m_input = new Comm.Idport();
-            int iModel = m_input.ModeByHardface(Comm.ShengTypes.m_port, port);
+            Comm.Idport idport = new Comm.Idport();
+            int iModel = idport.ModeByHardface(Comm.ShengTypes.m_port, port);
 
             int iLen = Marshal.SizeOf(typeof(Comm.IXinZhongXin.IDCardData));
             // Allocates unmanaged memory the size of IDCardData, zeroed, and lays out an initial
@@ -52,7 +48,7 @@ namespace IdXingZhongxing
 
             try
             {
-                Hashtable htLocalError = new Hashtable();
+                Hashtable hashTable = new Hashtable();
                 byte[] b_Data = new byte[4];
                 byte[] sBuf = new byte[8];
                 // Each step below returns 0 on success; any other value throws, and the catch
@@ -64,29 +60,29 @@ namespace IdXingZhongxing
                     throw new Exception("打开端口失败");
                 }
 
-                if (Comm.IXinZhongXin.Syn_SetMaxRFByte(iModel, (byte)80, 0) != 0)
+                if (Comm.IXinZhongXin.Syn_SetMaxRFByte(iModel, 80, 0) != 0)
                 {
                     throw new Exception("读取身份证信息失败");
                 }
 
                 //找卡
-                int m_length = Comm.IXinZhongXin.Syn_StartFindIDCard(iModel, ref b_Data[0], 0);
-                if (m_length != 0)
+                int findResult = Comm.IXinZhongXin.Syn_StartFindIDCard(iModel, ref b_Data[0], 0);
+                if (findResult != 0)
                 {
                     throw new Exception("找卡失败");
                 }
 
-                int m_length2 = Comm.IXinZhongXin.Syn_SelectIDCard(iModel, ref sBuf[0], 0);
-                if (m_length2 != 0)
+                int selectResult = Comm.IXinZhongXin.Syn_SelectIDCard(iModel, ref sBuf[0], 0);
+                if (selectResult != 0)
                 {
                     throw new Exception("选卡失败");
                 }
-                int m_length3 = Comm.IXinZhongXin.Syn_ReadMsg(iModel, 0, ref info);
+                int readResult = Comm.IXinZhongXin.Syn_ReadMsg(iModel, 0, ref info);
                 // The unmanaged buffer is freed here, before the result is checked, and set to
                 // IntPtr.Zero so the catch block does not free it a second time.
                 Marshal.FreeHGlobal(buffer);
                 buffer = IntPtr.Zero;
-                if (m_length3 != 0)
+                if (readResult != 0)
                 {
                     throw new Exception("读取身份证的基本信息失败");
                 }
@@ -106,19 +102,19 @@ namespace IdXingZhongxing
                 // Any sex value other than "男" maps to 0, including an empty string.
                 short sexType = (info.Sex == "男") ? (short)1 : (short)0; //1 male 0 female
 
-                htLocalError.Add("Name", info.Name.Trim());
-                htLocalError.Add("Sex", sexType);
-                htLocalError.Add("CertNo", info.IDCardNo.Trim());
+                hashTable.Add("Name", info.Name.Trim());
+                hashTable.Add("Sex", sexType);
+                hashTable.Add("CertNo", info.IDCardNo.Trim());
                 // Parses the card's birth date and reformats it as yyyy-MM-dd so the stored
                 // DateTime keeps only the date part; an unparsable value throws and is reported as
                 // the error message.
                 DateTime bornTime = DateTime.Parse(DateTime.Parse(info.Born).ToString("yyyy-MM-dd"));
-                htLocalError.Add("Birthday", bornTime);
-                htLocalError.Add("Address", info.Address.Trim());
-                htLocalError.Add("Photo", bytePhotos);
-                htLocalError.Add("Nation", Comm.Nations.InitNation().Where(x => x.Nation == info.Nation.Trim() + "族").First().NationId);
+                hashTable.Add("Birthday", bornTime);
+                hashTable.Add("Address", info.Address.Trim());
+                hashTable.Add("Photo", bytePhotos);
+                hashTable.Add("Nation", Comm.Nations.InitNation().Where(x => x.Nation == info.Nation.Trim() + "族").First().NationId);
 
-                ht = htLocalError;
+                ht = hashTable;
                 // On success the port is closed and the SAM reset, the same cleanup the catch
                 // block performs on failure.
                 Comm.IXinZhongXin.Syn_ClosePort(iModel);
