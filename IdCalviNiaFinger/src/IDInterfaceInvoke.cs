@@ -16,58 +16,46 @@ namespace IdCalviNiaFinger
         {
             //结束请求指令
             byte CloseFlag = 0x42;
-            const string RECEIVE_COMMAND = "";
-            Idport sp = new Idport();
-
-             
-
-            byte szType = 0x41;
+            byte initCommand = 0x41;
             int retCode = 0;
             int outLength = 8811;
             int outLengthPic = 9986;
 
-            byte command = 0x43; //读取基本信息指令
-            byte command1 = 0x44; //读取照片指令
+            byte infoCommand = 0x43; //读取基本信息指令
+            byte photoCommand = 0x44; //读取照片指令
 
-  
- 
-
-            int nMsyType = 0;
+            int nMsgType = 0;
             int nBmpType = 0;
             int nLen = 0;
             try
             {
                 Hashtable table = new Hashtable();
-               
-                retCode =Comm.IdCalviNiaFinger.UCommand1(ref szType, ref retCode, ref outLength, ref outLengthPic);
+                retCode =Comm.IdCalviNiaFinger.UCommand1(ref initCommand, ref retCode, ref outLength, ref outLengthPic);
                 // 62172 and 62171 are both treated as success for every reader command, and any
                 // other code ends the read with an exception that includes the code.
                 if(retCode==62172 || retCode==62171)//初始化成功
                 {
                     // The basic details must be read before the photo command below is sent, and
                     // both reads need a successful initialisation first.
-                    retCode = Comm.IdCalviNiaFinger.UCommand1(ref command, ref nLen, ref nMsyType, ref nBmpType);
+                    retCode = Comm.IdCalviNiaFinger.UCommand1(ref infoCommand, ref nLen, ref nMsgType, ref nBmpType);
                     if(retCode==62172 || retCode==62171)
                     {
 
-                        retCode = Comm.IdCalviNiaFinger.UCommand1(ref command1, ref nLen, ref nBmpType, ref outLengthPic);
+                        retCode = Comm.IdCalviNiaFinger.UCommand1(ref photoCommand, ref nLen, ref nBmpType, ref outLengthPic);
                         if(retCode==62172 || retCode==62171)
                         {
                             // Encoding.Default is the system ANSI code page, which the Chinese
                             // text in this file depends on being read correctly.
                             using StreamReader wx = new StreamReader(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "wx.txt", System.Text.Encoding.Default);
-                            
-                            
 
-
-                            Byte[] iserialize = null;
+                            Byte[] photo = null;
                             string pathPhoto = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "zp.bmp";
                             // The photo file is deleted once loaded, so a later read cannot return
                             // a stale photo from an earlier card; when no file exists, "Photo" is
                             // stored as null.
                             if (File.Exists(pathPhoto))
                             {
-                                iserialize = File.ReadAllBytes(pathPhoto);
+                                photo = File.ReadAllBytes(pathPhoto);
                                 File.Delete(pathPhoto);
 
                             }
@@ -75,48 +63,48 @@ namespace IdCalviNiaFinger
                             // birth date, address, card number. Reordering these reads shifts
                             // every field.
                             table.Add("Name", wx.ReadLine());
-                            short sx =0;
+                            short sex =0;
                             // Sex is stored as a short, 1 for "男" and 0 for any other text,
                             // including a missing line.
-                            if (wx.ReadLine() == "男") sx = 1; else sx = 0;
-                            table.Add("Sex", sx);
+                            if (wx.ReadLine() == "男") sex = 1; else sex = 0;
+                            table.Add("Sex", sex);
 
                             string nation = wx.ReadLine();
                             table.Add("Nation", Nations.InitNation().Where(x => x.Nation == nation.Trim() + "族").First().NationId);
                             // Mode 1 turns "yyyyMMdd" into "yyyy-MM-dd", for example "19900512"
                             // into "1990-05-12". A line shorter than 8 characters gives "", and
                             // Convert.ToDateTime then throws.
-                            string date1 = ConvertDate(wx.ReadLine(),1);
-                            DateTime date = Convert.ToDateTime(date1 + " 00:00:00");
+                            string birthday = ConvertDate(wx.ReadLine(),1);
+                            DateTime date = Convert.ToDateTime(birthday + " 00:00:00");
                             table.Add("Address", wx.ReadLine());
                             table.Add("Birthday", date);
                             
                             table.Add("CertNo", wx.ReadLine());
-                            table.Add("Photo", iserialize);
+                            table.Add("Photo", photo);
                             wx.Close();
                             
                             ht = table;
                             // The close command is sent after the details and photo have been
                             // read, so the reader is released only once both files have been
                             // produced.
-                            Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsyType, ref nBmpType);
+                            Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsgType, ref nBmpType);
                             return "Success";
                         }
                         else
                         {
-                            Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsyType, ref nBmpType);
+                            Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsgType, ref nBmpType);
                             throw new Exception("读身份证基本信息失败:" + retCode);
                         }
                     }
                     else
                     {
-                        Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsyType, ref nBmpType);
+                        Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsgType, ref nBmpType);
                         throw new Exception("身份证验证失败:" + retCode);
                     }
                 }
                 else
                 {
-                    Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsyType, ref nBmpType);
+                    Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsgType, ref nBmpType);
                     throw new Exception("身份证初始化失败:" + retCode);
                 }
              
@@ -126,7 +114,7 @@ namespace IdCalviNiaFinger
                 // Every failure sends the close command again before rethrowing, so the reader is
                 // not left open. Only the message is kept; the original exception type and stack
                 // trace are lost.
-                Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsyType, ref nBmpType);
+                Comm.IdCalviNiaFinger.UCommand1(ref CloseFlag, ref nLen, ref nMsgType, ref nBmpType);
                 throw new Exception(ex.Message);
              }
         }
@@ -211,9 +199,9 @@ namespace IdCalviNiaFinger
             System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
             char[] ch = new char[encode.GetCharCount(str, 0, 2)];
             encode.GetChars(str, 0, 2, ch, 0);
-            string foot = new string(ch);
+            string text = new string(ch);
 
-            return foot.TrimEnd(new char[] { '\0' });
+            return text.TrimEnd(new char[] { '\0' });
         }
         /// <summary>
         /// 17 bytes are copied but only the first 16 are decoded, so mesge must hold at least 17
@@ -233,9 +221,9 @@ namespace IdCalviNiaFinger
             System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
             char[] ch = new char[encode.GetCharCount(str, 0, 16)];
             encode.GetChars(str, 0, 16, ch, 0);
-            string foot = new string(ch);
+            string text = new string(ch);
 
-            return foot.TrimEnd(new char[] { '\0' });
+            return text.TrimEnd(new char[] { '\0' });
         }
         private static string GetPeopleAddress(byte[] mesge)
         {
@@ -251,9 +239,9 @@ namespace IdCalviNiaFinger
             System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
             char[] ch = new char[encode.GetCharCount(str, 0, 70)];
             encode.GetChars(str, 0, 70, ch, 0);
-            string foot = new string(ch);
+            string text = new string(ch);
 
-            return foot.TrimEnd(new char[] { '\0' });
+            return text.TrimEnd(new char[] { '\0' });
         }
         /// <summary>
         /// 36 bytes are copied but only the first 19 are decoded, so mesge must hold at least 36
@@ -273,9 +261,9 @@ namespace IdCalviNiaFinger
             System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
             char[] ch = new char[encode.GetCharCount(str, 0, 19)];
             encode.GetChars(str, 0, 19, ch, 0);
-            string foot = new string(ch);
+            string text = new string(ch);
 
-            return foot.TrimEnd(new char[] { '\0' });
+            return text.TrimEnd(new char[] { '\0' });
         }
     }
 }
