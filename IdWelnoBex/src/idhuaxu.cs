@@ -143,7 +143,7 @@ namespace IdWelnoBex
 								string birth1 = System.Text.Encoding.Unicode.GetString(birthday).Trim();
 								// Address, Folk and Police stay empty here, so all three branches
 								// return the same JSON keys.
-								string folk1 = "";
+								string address1 = "";
 								string code1 = System.Text.Encoding.Unicode.GetString(code).Trim();
 								string folkName = "";
 								string issued1 = "";
@@ -158,7 +158,7 @@ namespace IdWelnoBex
                                 sResult += ",\"Folk\":\"" + folkName + "\"";
                                 sResult += ",\"Born\":\"" + birth1 + "\"";
                                 sResult += ",\"CardNo\":\"" + code1 + "\"";
-                                sResult += ",\"Address\":\"" + folk1 + "\"";
+                                sResult += ",\"Address\":\"" + address1 + "\"";
                                 sResult += ",\"Police\":\"" + issued1 + "\"";
                                 sResult += ",\"BeginEnd\":\"" + validfrom1 + "-" + validuntil1 + "\"";
                                 sResult += ",\"JPGBuffer\":\"\"}}";
@@ -223,7 +223,7 @@ namespace IdWelnoBex
 								string name1 = System.Text.Encoding.Unicode.GetString(name).Trim();
 								string sex1= System.Text.Encoding.Unicode.GetString(sex).Trim();
 								string birth1 = System.Text.Encoding.Unicode.GetString(birth).Trim();
-								string folk1 = System.Text.Encoding.Unicode.GetString(addr).Trim();
+								string address1 = System.Text.Encoding.Unicode.GetString(addr).Trim();
 								string code1 = System.Text.Encoding.Unicode.GetString(code).Trim();
 								// The permit carries no ethnicity, so Folk stays empty while
 								// Address gets the decoded address.
@@ -237,7 +237,7 @@ namespace IdWelnoBex
                                 sResult += ",\"Folk\":\"" + folkName + "\"";
                                 sResult += ",\"Born\":\"" + birth1 + "\"";
                                 sResult += ",\"CardNo\":\"" + code1 + "\"";
-                                sResult += ",\"Address\":\"" + folk1 + "\"";
+                                sResult += ",\"Address\":\"" + address1 + "\"";
                                 sResult += ",\"Police\":\"" + issued1 + "\"";
                                 sResult += ",\"BeginEnd\":\"" + validfrom1 + "-" + validuntil1 + "\"";
                                 sResult += ",\"JPGBuffer\":\"\"}}";
@@ -284,7 +284,7 @@ namespace IdWelnoBex
 								string name1 = System.Text.Encoding.Unicode.GetString(name).Trim();
 								string sex1 = System.Text.Encoding.Unicode.GetString(sex).Trim();
 								string birth1 = System.Text.Encoding.Unicode.GetString(birth).Trim();
-								string folk1= System.Text.Encoding.Unicode.GetString(addr).Trim();
+								string address1 = System.Text.Encoding.Unicode.GetString(addr).Trim();
 								string code1 = System.Text.Encoding.Unicode.GetString(code).Trim();
 								// This repeats the lookup above, so the same exceptions apply.
 								string folkName = Nations.InitNation().Where(x => x.NationId == Convert.ToInt32(System.Text.Encoding.Unicode.GetString(race).Trim()).ToString()).First().Nation;
@@ -297,7 +297,7 @@ namespace IdWelnoBex
                                 sResult += ",\"Folk\":\"" + folkName + "\"";
                                 sResult += ",\"Born\":\"" + birth1 + "\"";
                                 sResult += ",\"CardNo\":\"" + code1 + "\"";
-                                sResult += ",\"Address\":\"" + folk1 + "\"";
+                                sResult += ",\"Address\":\"" + address1 + "\"";
                                 sResult += ",\"Police\":\"" + issued1+ "\"";
                                 sResult += ",\"BeginEnd\":\"" + validfrom1 + "-" + validuntil1 + "\"";
                                 sResult += ",\"JPGBuffer\":\"\"}}";
