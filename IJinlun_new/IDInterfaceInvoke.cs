@@ -1,13 +1,10 @@
 using System;
-using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
 
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Configuration;
-using System.Xml.Serialization;
 using Comm;
 
 namespace IJinlun_new
@@ -81,12 +78,11 @@ namespace IJinlun_new
 
             string jpgBuffer = string.Empty;
             string convertstr = string.Empty;//图片base64
-            string strAllXmlPath = string.Empty;
 
             // The photo is put into the JSON only when the IDCardJpgBuf key in the Setting section
             // of Setting.ini is exactly "1".
-            strAllXmlPath = AppDomain.CurrentDomain.BaseDirectory + "Setting.ini";
-            IniFile myini = new IniFile(strAllXmlPath);
+            string settingIniPath = AppDomain.CurrentDomain.BaseDirectory + "Setting.ini";
+            IniFile myini = new IniFile(settingIniPath);
             jpgBuffer = myini.IniReadValue("Setting", "IDCardJpgBuf");
 
             // The port argument passed in is not used here; the port number 1001 is fixed in this
@@ -100,10 +96,8 @@ namespace IJinlun_new
             {
                 WriteLog.WriteLogMsg("阅读机具未连接:打开端口" + funcRes);
             }
-            int res = 0;
-
             //函数：卡认证
-            res = Authenticate();
+            int res = Authenticate();
             WriteLog.WriteLogMsg("卡认证结果：" + res);
             if (res != 1)
             {
@@ -133,7 +127,7 @@ namespace IJinlun_new
                     string Cname = name.ToString().Trim();
                     string Csex = gender.ToString().Trim();
                     string Cfolk = folk.ToString().Trim();
-                    string Cortie = birthDay.ToString().Trim();
+                    string Cbirthday = birthDay.ToString().Trim();
                     string Chome = address.ToString().Trim();
                     string Cpolice = agency.ToString().Trim();
                     string Cbeginend = expireStart.ToString().Trim();
@@ -238,9 +232,7 @@ namespace IJinlun_new
             ms.Write(arr, 0, arr.Length);
             ms.Position = 0;
             //使用嵌入的颜色管理信息生成图像
-            Image returnImg = System.Drawing.Image.
-
-            FromStream(ms, true);
+            Image returnImg = Image.FromStream(ms, true);
             return returnImg;
         }
 
@@ -253,10 +245,7 @@ namespace IJinlun_new
         {
             // This is a single encoder parameter: JPEG quality 100 on a scale of 0 to 100.
             EncoderParameters encoderParams = new EncoderParameters(1);
-            long[] quality = new long[1];
-            quality[0] = 100;
-
-            EncoderParameter encoderParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality[0]);
+            EncoderParameter encoderParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
             encoderParams.Param[0] = encoderParam;
 
             // If GetEncoder finds no matching codec it returns null, which is passed straight to

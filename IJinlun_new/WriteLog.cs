@@ -34,8 +34,7 @@ namespace IJinlun_new
                
                 // FileShare.ReadWrite lets the file be opened elsewhere while this write is in
                 // progress.
-                fs = new FileStream(path, FileMode.Append,
-FileAccess.Write, FileShare.ReadWrite);
+                fs = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 // Each entry is written as a star line, the message, a timestamp, a star line and
                 // a blank line.
                 sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
@@ -58,8 +57,7 @@ FileAccess.Write, FileShare.ReadWrite);
                 try
                 {
                     fs?.Close();
-                    fs = new FileStream(path, FileMode.Append,
-FileAccess.Write, FileShare.ReadWrite);
+                    fs = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                     sw = new StreamWriter(fs, System.Text.Encoding.UTF8);
                     sw.WriteLine("******************************************************************************************************************************************************");
                     sw.WriteLine("异常：" + e.Message);

@@ -11,7 +11,7 @@ namespace IdJinlun
 {
     public class IDInterfaceInvoke
     {
-        private log4net.ILog u_log = log4net.LogManager.GetLogger(typeof(IdJinlun.IDInterfaceInvoke));
+        private log4net.ILog log = log4net.LogManager.GetLogger(typeof(IdJinlun.IDInterfaceInvoke));
 
         /// <summary>
         /// Returns "Success" with ht filled only when init, authenticate and read all return 1;
@@ -31,16 +31,16 @@ namespace IdJinlun
                 // date 174-182, end date 183-191.
                 byte[] mesage = new byte[192];
 
-                int flag = IJinlun.InitComm(port1);
+                int initResult = IJinlun.InitComm(port1);
 
-                if (flag == 1)
+                if (initResult == 1)
                 {
-                    int flag1 = IJinlun.Authenticate();
-                    if (flag1 == 1)
+                    int authResult = IJinlun.Authenticate();
+                    if (authResult == 1)
                     {
                         int length = 0;
-                        int num2 = IJinlun.ReadBaseMsg(mesage, ref length);
-                        if (num2 == 1)
+                        int readResult = IJinlun.ReadBaseMsg(mesage, ref length);
+                        if (readResult == 1)
                         {
                             byte[] photo = null;
                             string picPath = string.Empty;
@@ -56,7 +56,7 @@ namespace IdJinlun
                             }
                             if (!string.IsNullOrEmpty(picPath))
                             {
-                                u_log.Info("有图片：" + picPath);
+                                log.Info("有图片：" + picPath);
                                 photo = File.ReadAllBytes(picPath);
                                 // The photo is deleted after reading, so a later card with no
                                 // photo file cannot pick up this holder's image.
@@ -68,11 +68,11 @@ namespace IdJinlun
                             // Mode 1 turns "19900101" into "1990-01-01"; a field shorter than 8
                             // characters yields "", so Convert.ToDateTime fails and the catch
                             // returns an empty result.
-                            DateTime time_birth = Convert.ToDateTime(ConvertDate(GetPeopleBirthday(mesage), 1) + " 00:00:00");
+                            DateTime birthday = Convert.ToDateTime(ConvertDate(GetPeopleBirthday(mesage), 1) + " 00:00:00");
                             ht.Add("Name", GetName(mesage).Trim());
                             ht.Add("Sex", gender);
                             ht.Add("CertNo", GetPeopleIDCode(mesage).Trim());
-                            ht.Add("Birthday", time_birth);
+                            ht.Add("Birthday", birthday);
                             ht.Add("Address", GetPeopleAddress(mesage).Trim());
                             ht.Add("Photo", photo);
                             // First() throws when the decoded ethnic name plus "族" matches no
