@@ -23,26 +23,26 @@ namespace Comm
         /// <returns>COM1..COM4 give 1..4, any other port (USB) 1001</returns>
         public int ModeByHardface(ShengTypes type, string port)
         {
-            int aa = 1;
+            int portNo = 1;
             switch (port)
             {
                 case "COM1":
-                    aa = 1;
+                    portNo = 1;
                     break;
                 case "COM2":
-                    aa = 2;
+                    portNo = 2;
                     break;
                 case "COM3":
-                    aa = 3;
+                    portNo = 3;
                     break;
                 case "COM4":
-                    aa = 4;
+                    portNo = 4;
                     break;
                 default:
-                    aa = 1001;
+                    portNo = 1001;
                     break;
             }
-            return aa;
+            return portNo;
         }
     }
 }
