@@ -48,13 +48,13 @@ namespace WindowsFormsApp1
             Trace.WriteLine("按钮点击发送数据事件");
             string aucSendBufStr = "CCC;EAHEARTBEAT;AM1\r\n"; 
             using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
+            string ipAddress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
             string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             try
             {
-                EndPoint endPoint = new IPEndPoint(IPAddress.Parse(IpAdress), int.Parse(PortString));
+                EndPoint endPoint = new IPEndPoint(IPAddress.Parse(ipAddress), int.Parse(PortString));
                 socket.Connect(endPoint);
-                SendMeaage(socket, endPoint, aucSendBufStr);
+                SendMessage(socket, endPoint, aucSendBufStr);
                 richTextBox1.Text +=  "发送成功";
             }
             catch (Exception ex)
@@ -63,7 +63,7 @@ namespace WindowsFormsApp1
                 Trace.WriteLine(ex.Message);
             }
         }
-        private void SendMeaage(Socket socket, EndPoint remoteEndPoint, string Message)
+        private void SendMessage(Socket socket, EndPoint remoteEndPoint, string Message)
         {
             // Encoding.Default is the machine's ANSI code page, so the bytes sent depend on system
             // locale for non-ASCII text.
@@ -84,7 +84,7 @@ namespace WindowsFormsApp1
             // aucSendBufStr2 is empty, so the GR field is sent with no value.
             string aucSendBufStr = "CCA;EA1;CO202110271400;GR" + aucSendBufStr2 + "\r\n";
             using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            string IpAdress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
+            string ipAddress = ConfigurationManager.AppSettings["DeviceIp"] ?? "192.168.60.250";
             string PortString = ConfigurationManager.AppSettings["DevicePort"] ?? "4000";
             byte[] read = new byte[1024];
             //字符串接收返回数据
@@ -94,13 +94,13 @@ namespace WindowsFormsApp1
             socket.ReceiveTimeout = 4000;//设置超时时间
             try
             {
-                EndPoint endPoint = new IPEndPoint(IPAddress.Parse(IpAdress), int.Parse(PortString));
+                EndPoint endPoint = new IPEndPoint(IPAddress.Parse(ipAddress), int.Parse(PortString));
                 socket.Connect(endPoint);
-                SendMeaage(socket, endPoint, aucSendBufStr);
+                SendMessage(socket, endPoint, aucSendBufStr);
                 //延迟2秒
                 Thread.Sleep(2000);
                 string aucSendBufStr1 = "CCC; EA1;\r\n";
-                SendMeaage(socket, endPoint, aucSendBufStr1);
+                SendMessage(socket, endPoint, aucSendBufStr1);
                 // This loop runs while nothing has been collected yet.
                 while (resultStr.Length == 0)
                 {
@@ -145,7 +145,7 @@ namespace WindowsFormsApp1
         {
             Process currentProcess = Process.GetCurrentProcess();
             List<Process> processList = Process.GetProcessesByName("MELREVIO-Tools").ToList();
-            Trace.WriteLine("processList的大小->" + processList.Count<Process>());
+            Trace.WriteLine("processList的大小->" + processList.Count);
             if (processList.Count >= 1)
             {
                 processList.ForEach(process =>
