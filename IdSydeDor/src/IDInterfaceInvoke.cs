@@ -23,7 +23,7 @@ namespace IdSydeDor
         private string birthday = "";
         private string validDate = "";
         /// <summary>
-        /// 打开receader
+        /// 打开reader
         /// </summary>
         /// <param name="lPort"></param>
         /// <param name="ulFlag"></param>
@@ -34,7 +34,7 @@ namespace IdSydeDor
         //读取二代证信息
         [DllImport("cardapi3.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         public static extern int GetPersonMsgW(ref PERSONINFOW pInfo, string pszImageFile);
-        //关闭receader
+        //关闭reader
         [DllImport("cardapi3.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         public static extern int CloseCardReader();
         //错误信息获取
@@ -97,7 +97,7 @@ namespace IdSydeDor
         {
             WriteLog.WriteLogMsg("进入普天身份证阅读方法");
             string json = string.Empty;
-            string imgpath = string.Empty;
+            string imgBase64 = string.Empty;
             int code;
 
             Hashtable data = new Hashtable();
@@ -120,7 +120,7 @@ namespace IdSydeDor
                     {
                         // Mode 1 turns "19900102" into "1990-01-02", which is then parsed at midnight.
                         birthday = ConvertDate(person.birthday, 1);
-                        DateTime nCheckInTime = Convert.ToDateTime(birthday + " 00:00:00");
+                        DateTime birthDate = Convert.ToDateTime(birthday + " 00:00:00");
 
                         // With start "20150101" and end "20350101" this gives "2015.01.01-2035.01.01".
                         // An end of "长期" passes through unchanged, giving "2015.01.01-长期".
@@ -139,7 +139,7 @@ namespace IdSydeDor
                                 // file is removed so the next read does not pick up this one.
                                 using (Image photo = System.Drawing.Image.FromFile(pPath))
                                 {
-                                    imgpath = ConvertImageToBase64(photo);
+                                    imgBase64 = ConvertImageToBase64(photo);
                                 }
                                 File.Delete(pPath);
                             }
@@ -151,14 +151,14 @@ namespace IdSydeDor
                             // Converts the ethnic-group text to its numeric code through the Nations
                             // table; a null nation is looked up as "".
                             json += ",\"Folk\":\"" + Nations.InitNation().Where(x => x.Nation == (person.nation ?? "")).First().NationId + "\"";
-                            json += ",\"Born\":\"" + nCheckInTime.ToString("yyyy-MM-dd") + " 00:00:00\"";
+                            json += ",\"Born\":\"" + birthDate.ToString("yyyy-MM-dd") + " 00:00:00\"";
                             json += ",\"CardNo\":\"" + person.cardId + "\"";
                             json += ",\"Address\":\"" + person.address + "\"";
                             json += ",\"Police\":\"" + person.police + "\"";
                             // Unlike validDate, this uses the raw yyyyMMdd values, e.g.
                             // "20150101-20350101".
                             json += ",\"BeginEnd\":\"" + person.validStart + "-" + person.validEnd + "\"";
-                            json += ",\"JPGBuffer\":\"" + imgpath + "\"}}";
+                            json += ",\"JPGBuffer\":\"" + imgBase64 + "\"}}";
 
                         }
                     }

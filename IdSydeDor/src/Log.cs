@@ -24,15 +24,15 @@ namespace IdSydeDor
         {
             try
             {
-                FileInfo toDo = new FileInfo(this.logFile);
-                if (!toDo.Exists)
+                FileInfo file = new FileInfo(this.logFile);
+                if (!file.Exists)
                 {
-                    fileStream = toDo.Create();
+                    fileStream = file.Create();
                     writer = new StreamWriter(fileStream);
                 }
                 else
                 {
-                    fileStream = toDo.Open(FileMode.Append, FileAccess.Write);
+                    fileStream = file.Open(FileMode.Append, FileAccess.Write);
                     writer = new StreamWriter(fileStream);
                 }
                 writer.WriteLine(DateTime.Now.ToString() + ": " + info);
@@ -50,10 +50,10 @@ namespace IdSydeDor
         }
         public void CreateDirectory(string infoPath)
         {
-            DirectoryInfo TheFolder = Directory.GetParent(infoPath);
-            if (!TheFolder.Exists)
+            DirectoryInfo parent = Directory.GetParent(infoPath);
+            if (!parent.Exists)
             {
-                TheFolder.Create();
+                parent.Create();
             }
         }
     }
