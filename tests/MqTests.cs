@@ -117,7 +117,7 @@ namespace Tests
         public void UnreachableBrokerLeavesTheProgramRunning()
         {
             // PMSPlus's own folder, the broker settings naming a port where no broker listens
-            string dir = Pms.CopyOfBuild("010_PmsPlus/bin/Debug");
+            string dir = Pms.CopyOfBuild("PmsPlus/bin/Debug");
             string cloud = Pms.StartCloud(out string log, null, "--mq-port 9");
             File.WriteAllText(Path.Combine(dir, "Setting.ini"), "[Setting]\nMqConfigURL=" + cloud + "cloudpms_driver/mq_config.json\n");
             var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(

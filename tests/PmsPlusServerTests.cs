@@ -53,7 +53,7 @@ namespace Tests
         public void ReadIDCardInPMSPlusOwnLayout()
         {
             // PMSPlus's own output folder, where a plug-in's assemblies stand only in its IDReader folder
-            string dir = Pms.Repo + "010_PmsPlus/bin/Debug/", exe = dir + "PMSPlus.exe";
+            string dir = Pms.Repo + "PmsPlus/bin/Debug/", exe = dir + "PMSPlus.exe";
             var domain = AppDomain.CreateDomain("PMSPlus", null, new AppDomainSetup { ApplicationBase = dir });
             var loader = (RemoteLoader)domain.CreateInstanceFromAndUnwrap(exe, typeof(RemoteLoader).FullName);
             loader.LoadAssembly(exe, new object[] { "readIDCard", "{\"cardType\":\"IdJinlun\",\"port\":\"USB\"}" });
