@@ -42,7 +42,7 @@ namespace Tests
             {
                 string log = RunAppUpdate(Pms.StartCloud(out string cloudLog));
                 Assert.Contains("本地版本号：1.0", log);
-                Assert.DoesNotContain("HttpPostFrom error", log);
+                Assert.DoesNotContain("HttpPostForm error", log);
             });
         }
 
@@ -52,7 +52,7 @@ namespace Tests
             InDomain.Run(() =>
             {
                 string log = RunAppUpdate("http://127.0.0.1:9/");
-                Assert.Contains("HttpPostFrom error", log);
+                Assert.Contains("HttpPostForm error", log);
                 Assert.Contains("升级程序异常", log);
             });
         }

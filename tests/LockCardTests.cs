@@ -23,7 +23,7 @@ namespace Tests
         {
             InDomain.Run(() =>
             {
-                Pms.SetPubCom("ImplSouce", LockImplSouce.ZZ);
+                Pms.SetPubCom("ImplSource", LockImplSource.ZZ);
                 var answer = JObject.Parse(Pms.Send("makeCard", "{\"RoomNumber\":\"8201\",\"LockBeginTime\":\"2026-12-13 12:00\",\"LockEndTime\":\"2026-12-14 12:00\",\"Phone\":\"13800000000\"}"));
                 Assert.Equal("0", (string)answer["errcode"]);
                 Assert.Equal("{\"lockNum\":\"8201\",\"serialNum\":\"8201\"}", (string)answer["data"]);
@@ -51,7 +51,7 @@ namespace Tests
                 File.WriteAllText(Pms.Dir + "lock.ini", "[lockinfo]\nLockCode=77\nLockBuild=3\n");
                 try
                 {
-                    Pms.SetPubCom("ImplSouce", LockImplSouce.MELREVIO);
+                    Pms.SetPubCom("ImplSource", LockImplSource.MELREVIO);
                     var answer = Do("makeCard", "{\"LockInterfaceCode\":\"MELREVIO\",\"RoomNumber\":\"8202\",\"LockCode\":\"1\"}");
                     Assert.Equal("0", (string)answer["errcode"]);
                     var card = JObject.Parse((string)answer["data"]);
@@ -60,7 +60,7 @@ namespace Tests
                     Assert.Equal("3", (string)card["LockBuild"]);
                     Assert.Equal("8202", (string)JObject.Parse((string)Do("readCard", "{\"LockInterfaceCode\":\"MELREVIO\"}")["data"])["RoomNumber"]);
 
-                    Pms.SetPubCom("ImplSouce", LockImplSouce.MELREVIO_2016);
+                    Pms.SetPubCom("ImplSource", LockImplSource.MELREVIO_2016);
                     answer = Do("readCard", "{\"LockInterfaceCode\":\"MELREVIO\"}");
                     Assert.Equal("{\"lockNum\":\"8202\",\"serialNum\":\"8202\"}", (string)answer["data"]);
                     Assert.Equal("0", (string)Do("clearCard", "{\"LockInterfaceCode\":\"MELREVIO\",\"RoomNumber\":\"8202\"}")["errcode"]);
@@ -75,7 +75,7 @@ namespace Tests
                 }
                 finally
                 {
-                    Pms.SetPubCom("ImplSouce", LockImplSouce.ZZ);
+                    Pms.SetPubCom("ImplSource", LockImplSource.ZZ);
                     File.Delete(Pms.Dir + "lock.ini");
                 }
             });

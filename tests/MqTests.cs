@@ -75,7 +75,7 @@ namespace Tests
                 Pms.SetPubCom("HotelCode", "H0");
                 try
                 {
-                    MqListener.GetInstanse().Start();
+                    MqListener.GetInstance().Start();
                     Thread.Sleep(1000);
                     using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
                     using (var channel = connection.CreateModel())
@@ -122,7 +122,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "Setting.ini"), "[Setting]\nMqConfigURL=" + cloud + "cloudpms_driver/mq_config.json\n");
             var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters(new[] { Path.Combine(dir, "PMSPlus.exe"), Path.Combine(dir, "RabbitMQ.Client.dll") }) { GenerateExecutable = true, OutputAssembly = Path.Combine(dir, "MqTry.exe") },
-                "class P { static void Main() { PmsPlus.mainService.MqListener.GetInstanse().Start(); System.Threading.Thread.Sleep(5000); " +
+                "class P { static void Main() { PmsPlus.mainService.MqListener.GetInstance().Start(); System.Threading.Thread.Sleep(5000); " +
                 "System.IO.File.WriteAllText(\"alive.txt\", \"\"); System.Environment.Exit(0); } }");
             Assert.False(results.Errors.HasErrors);
             var program = Process.Start(new ProcessStartInfo("mono", "MqTry.exe") { WorkingDirectory = dir, UseShellExecute = false });

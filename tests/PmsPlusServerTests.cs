@@ -58,7 +58,7 @@ namespace Tests
             var loader = (RemoteLoader)domain.CreateInstanceFromAndUnwrap(exe, typeof(RemoteLoader).FullName);
             loader.LoadAssembly(exe, new object[] { "readIDCard", "{\"cardType\":\"IdJinlun\",\"port\":\"USB\"}" });
             Card.Put();
-            var answer = JObject.Parse(loader.ExecuteMothod("PmsPlus.LockerAdapter", "DoAction", out object[] param));
+            var answer = JObject.Parse(loader.ExecuteMethod("PmsPlus.LockerAdapter", "DoAction", out object[] param));
             Assert.Equal("0", (string)answer["errcode"]);
             Assert.Equal("张三", (string)answer["data"]["name"]);
         }

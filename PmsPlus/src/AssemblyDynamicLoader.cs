@@ -29,9 +29,9 @@ namespace PmsPlus
             remoteLoader.LoadAssembly(assemblyFile, param);
         }
 
-        public string ExecuteMothod(string typeName, string methodName, out object[] param)
+        public string ExecuteMethod(string typeName, string methodName, out object[] param)
         {
-            return remoteLoader.ExecuteMothod(typeName, methodName, out param);
+            return remoteLoader.ExecuteMethod(typeName, methodName, out param);
         }
 
         public void Unload()

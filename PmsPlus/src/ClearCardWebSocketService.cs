@@ -96,7 +96,7 @@ namespace PmsPlus
                 // 新版御锁二代
                 else
                 {
-                    strResult = ProxyObjectNew.ExcuteInvoke("CancelCard", strReceive);
+                    strResult = ProxyObjectNew.ExecuteInvoke("CancelCard", strReceive);
                     if (strResult == ErrorCodeConstant.INITDEVICERROR)
                     {
                         response.errcode = ErrorCodeConstant.INITDEVICERROR;

@@ -37,11 +37,11 @@ namespace PmsPlus
         /// <summary>
         /// 读会员卡操作失败
         /// </summary>
-        public static string READMEMEBERCARDERROR = "42001";
+        public static string READMEMBERCARDERROR = "42001";
         /// <summary>
         /// 制会员卡操作失败
         /// </summary>
-        public static string MAKEMEMEBERCARDERROR = "42002";
+        public static string MAKEMEMBERCARDERROR = "42002";
         /// <summary>
         /// 不可识别的卡类型
         /// </summary>

@@ -46,9 +46,9 @@ namespace PmsPlus
         /// <summary>
         /// Http POST请求，带上PubCom.accessToken
         /// </summary>
-        public static string HttpPostFormWithToen(string url, string data)
+        public static string HttpPostFormWithToken(string url, string data)
         {
-            return HttpPostFrom(url, data, PubCom.accessToken);
+            return HttpPostForm(url, data, PubCom.accessToken);
         }
 
         #region Http POST请求
@@ -58,7 +58,7 @@ namespace PmsPlus
         /// <param name="url">url</param>
         /// <param name="data">传输数据</param>
         /// <returns></returns>
-        public static string HttpPostFrom(string url, string data, string token = null)
+        public static string HttpPostForm(string url, string data, string token = null)
         {
             string responseStr = "";
             try
@@ -98,8 +98,8 @@ namespace PmsPlus
             }
             catch (Exception ex)////报错时返回""
             {
-                WriteLog.WriteLogMsg("HttpPostFrom url:" + url +"  data: "+ data);
-                WriteLog.WriteLogMsg("HttpPostFrom error:" + ex.Message  + "StackTrace:"+ ex.StackTrace);
+                WriteLog.WriteLogMsg("HttpPostForm url:" + url +"  data: "+ data);
+                WriteLog.WriteLogMsg("HttpPostForm error:" + ex.Message  + "StackTrace:"+ ex.StackTrace);
             }
             return responseStr;
         }
@@ -132,7 +132,7 @@ namespace PmsPlus
 
             String retStr = "";
 
-            retStr = HttpPostFrom(httpurl, postPara);
+            retStr = HttpPostForm(httpurl, postPara);
             Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(retStr));
             JObject jsonAll = (JObject)Newtonsoft.Json.Linq.JToken.ReadFrom(reader);
             string code = jsonAll["code"].ToString();

@@ -53,7 +53,7 @@ namespace PmsPlus
                 object[] param = { connectPort, idInfo };
 
                 dynamicLoader.LoadAssembly(dllFilePath, param);
-                resultStr = dynamicLoader.ExecuteMothod(dllName + ".IDInterfaceInvoke", "ReadCardId", out param);
+                resultStr = dynamicLoader.ExecuteMethod(dllName + ".IDInterfaceInvoke", "ReadCardId", out param);
                 if (resultStr.Equals(Service.Success))
                 {
                     idInfo = (Hashtable)param[1];

@@ -43,7 +43,7 @@ namespace PmsPlus
         public static string IsOpenKeKong = "0";
         #endregion
 
-        public static LockImplSouce ImplSouce = LockImplSouce.ZZ;
+        public static LockImplSource ImplSource = LockImplSource.ZZ;
 
         public static string HotelCode;
     }
@@ -128,7 +128,7 @@ namespace PmsPlus
         /// <param name="optName">方法名</param>
         /// <param name="paramValue">参数值</param>
         /// <returns></returns>
-        public static string ExcuteInvoke(string optName, string paramValue)
+        public static string ExecuteInvoke(string optName, string paramValue)
         {
             //动态库路径
             string strFileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + PubCom.CurrentLockType + "Proj.dll";

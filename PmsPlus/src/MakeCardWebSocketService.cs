@@ -96,7 +96,7 @@ namespace PmsPlus
             // 御锁二代
             else
             {
-                strResult = ProxyObjectNew.ExcuteInvoke("MakeCard", strReceive);
+                strResult = ProxyObjectNew.ExecuteInvoke("MakeCard", strReceive);
                 if (strResult == ErrorCodeConstant.INITDEVICERROR)
                 {
                     response.errcode = ErrorCodeConstant.INITDEVICERROR;

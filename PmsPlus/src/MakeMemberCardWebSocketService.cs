@@ -26,7 +26,7 @@ namespace PmsPlus
                     MemberCardInterface.MakeCard(out resultStr, memberCardInfo.cardNo, out uid);
                     if (!resultStr.Equals(Service.Success))
                     {
-                        response.errcode = ErrorCodeConstant.MAKEMEMEBERCARDERROR;
+                        response.errcode = ErrorCodeConstant.MAKEMEMBERCARDERROR;
                         response.errmsg = resultStr;
                     }
                 }

@@ -17,7 +17,7 @@ namespace PmsPlus
         {
             string baseDir = AppDomain.CurrentDomain.BaseDirectory;
             var ini = new IniFile(baseDir + "Setting.ini");
-            PubCom.ImplSouce = (LockImplSouce)ini.ReadInt("Setting", "ImplSouce", 0);
+            PubCom.ImplSource = (LockImplSource)ini.ReadInt("Setting", "ImplSouce", 0);
             PubCom.IsOpenPolice = ini.IniReadValue("Setting", "IsOpenPolice");
             PubCom.IsOpenKeKong = ini.IniReadValue("Setting", "IsOpenKeKong");
             PubCom.HotelCode = ini.IniReadValue("Setting", "HotelCode");
@@ -37,7 +37,7 @@ namespace PmsPlus
                 socket.Send(LockerAdapter.DoAction(socket.ConnectionInfo.Path.TrimStart('/'), message)));
             try
             {
-                MqListener.GetInstanse().Start();
+                MqListener.GetInstance().Start();
             }
             catch (Exception ex)
             {

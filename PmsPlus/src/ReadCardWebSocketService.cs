@@ -136,7 +136,7 @@ namespace PmsPlus
                 }
                 else
                 {
-                    result = ProxyObjectNew.ExcuteInvoke("ReadCard", data);
+                    result = ProxyObjectNew.ExecuteInvoke("ReadCard", data);
 
                     if (result == ErrorCodeConstant.INITDEVICERROR)
                     {

@@ -44,7 +44,7 @@ namespace PmsPlus
                     else
                     {
                         //调用接口失败，错误信息为map
-                        response.errcode = ErrorCodeConstant.READMEMEBERCARDERROR;
+                        response.errcode = ErrorCodeConstant.READMEMBERCARDERROR;
                         response.errmsg = map;
                     }
                 }

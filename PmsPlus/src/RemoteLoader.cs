@@ -42,7 +42,7 @@ namespace PmsPlus
         /// <param name="typeName"></param>
         /// <param name="methodName"></param>
         /// <param name="param"></param>
-        public string ExecuteMothod(string typeName, string methodName, out object[] param)
+        public string ExecuteMethod(string typeName, string methodName, out object[] param)
         {
             string resultStr = null;
             param = _param;

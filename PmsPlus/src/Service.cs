@@ -14,7 +14,7 @@ namespace PmsPlus
             switch (requestPath)
             {
                 case "readCard":
-                    if (PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO || PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO_2016)
+                    if (PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO || PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO_2016)
                     {
                         return new mainService.server.MELREVIOCurrencyLockCardWebSocketService("ReadLockCard", ErrorCodeConstant.READCARDERROR);
                     }
@@ -23,7 +23,7 @@ namespace PmsPlus
                         return new ReadCardWebSocketService();
                     }
                 case "makeCard":
-                    if (PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO || PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO_2016)
+                    if (PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO || PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO_2016)
                     {
                         return new mainService.server.MELREVIOCurrencyLockCardWebSocketService("MakeLockCard", ErrorCodeConstant.MAKECARDERROR);
                     }
@@ -32,7 +32,7 @@ namespace PmsPlus
                         return new MakeCardWebSocketService();
                     }
                 case "clearCard":
-                    if (PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO || PubCom.ImplSouce == PmsPlus.mainService.LockImplSouce.MELREVIO_2016)
+                    if (PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO || PubCom.ImplSource == PmsPlus.mainService.LockImplSource.MELREVIO_2016)
                     {
                         return new mainService.server.MELREVIOCurrencyLockCardWebSocketService("ClearLockCard", ErrorCodeConstant.CLEARCARDERROR);
                     }

@@ -42,7 +42,7 @@ namespace PmsPlus
             }
             string content = logContent.Replace("\\", "_");
             string postData = JsonConvert.SerializeObject(new { registerCode = PubCom.auth, logContent = content, logType = logtyp.ToString(), logStatus = status.ToString(), logBussinessType = bussinessType.ToString(), roomNo, mac = PubCom.mac });
-            string response = HttpRequest.HttpPostFormWithToen(uploadUrl, postData);
+            string response = HttpRequest.HttpPostFormWithToken(uploadUrl, postData);
             JObject result = (JObject)JToken.ReadFrom(new JsonTextReader(new StringReader(response)));
             if (result["code"].ToString() == "200")
             {

@@ -213,9 +213,9 @@ namespace PmsPlus
         /// <param name="url">url</param>
         /// <param name="data">传输数据</param>
         /// <returns></returns>
-        public static string HttpPostFrom(string url, string data)
+        public static string HttpPostForm(string url, string data)
         {
-            return HttpRequest.HttpPostFrom(url, data);
+            return HttpRequest.HttpPostForm(url, data);
         }
         #endregion
 

@@ -69,7 +69,7 @@ namespace PmsPlus.mainService
 
         public bool mqEnable { get; }
 
-        public static MqListener GetInstanse()
+        public static MqListener GetInstance()
         {
             return mqListener;
         }

@@ -56,7 +56,7 @@ namespace PmsPlus.mainService.server
                 return response.SetProperty(errorCodeConstant, strResult);
             }
             String data = objArray_Parameter[1] as String;
-            if (PubCom.ImplSouce == LockImplSouce.MELREVIO_2016)
+            if (PubCom.ImplSource == LockImplSource.MELREVIO_2016)
             {
                 var lockNum = lockerParamInfo.ContainsKey("LockNum") ? lockerParamInfo["LockNum"] as String : string.Empty;
                 var serialNum = lockerParamInfo.ContainsKey("LockNum") && lockerParamInfo["LockNum"] != null ? lockerParamInfo["LockNum"] as String : data;

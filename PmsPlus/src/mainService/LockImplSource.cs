@@ -1,6 +1,6 @@
 namespace PmsPlus.mainService
 {
-    public enum LockImplSouce
+    public enum LockImplSource
     {
         ZZ = 0,
         MELREVIO = 1,
