@@ -73,11 +73,11 @@ namespace PmsPlus
                 }
                 if (PubCom.LockType == 0)
                 { 
-                    Variant adoStream = Variant.CreateInstance(Activator.CreateInstance(Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType)));
+                    Variant PmsReader = Variant.CreateInstance(Activator.CreateInstance(Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType)));
 
                     if (gFlag == 1 && isInit == 0)
                     {
-                        objResult = adoStream.InvokeMethod("init", new Object[] { strReceive });
+                        objResult = PmsReader.InvokeMethod("init", new Object[] { strReceive });
                         strResult = objResult.ToString();
                         if (JObject.Parse(strResult)["code"].ToString() != "0")
                         {
@@ -90,7 +90,7 @@ namespace PmsPlus
                             m_ObjIniFile.IniWriteValue("Setting", "isInit", "1");
                         }
                     }
-                    objResult = adoStream.InvokeMethod("CancelCard", new Object[] { strReceive });
+                    objResult = PmsReader.InvokeMethod("CancelCard", new Object[] { strReceive });
                     strResult = objResult.ToString();
                 }
                 // 新版御锁二代

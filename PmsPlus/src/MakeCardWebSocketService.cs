@@ -73,11 +73,11 @@ namespace PmsPlus
             if (PubCom.LockType == 0)
             {
                 WriteLog.WriteLogMsg("创建类实例：" + PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType);
-                Variant adoStream = Variant.CreateInstance(Activator.CreateInstance(Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType)));
+                Variant PmsReader = Variant.CreateInstance(Activator.CreateInstance(Type.GetTypeFromProgID(PubCom.CurrentLockType + "Proj." + PubCom.CurrentLockType)));
                 // 第一次
                 if (gFlag == 1 && isInit == 0)
                 {
-                    objResult = adoStream.InvokeMethod("init", new Object[] { strReceive });
+                    objResult = PmsReader.InvokeMethod("init", new Object[] { strReceive });
                     strResult = objResult.ToString();
                     if (JObject.Parse(strResult)["code"].ToString() != "0")
                     {
@@ -90,7 +90,7 @@ namespace PmsPlus
                         m_ObjIniFile.IniWriteValue("Setting", "isInit", "1");
                     }
                 }
-                objResult = adoStream.InvokeMethod("MakeCard", new Object[] { strReceive });
+                objResult = PmsReader.InvokeMethod("MakeCard", new Object[] { strReceive });
                 strResult = objResult.ToString(); 
             }
             // 御锁二代

@@ -30,12 +30,12 @@ namespace PmsPlus
                 else
                 {
                     //调用读卡
-                    string map;
-                    // The result table is only read when map equals Success; on failure it may be
+                    string resultMsg;
+                    // The result table is only read when resultMsg equals Success; on failure it may be
                     // null.
-                    Hashtable result = (Hashtable)IDCardInterface.ReadCard(out map);
+                    Hashtable result = (Hashtable)IDCardInterface.ReadCard(out resultMsg);
 
-                    if (map.Equals(Success))
+                    if (resultMsg.Equals(Success))
                     {
                         IdCardInfo cardInfo = new IdCardInfo();
                         cardInfo.name = result["Name"].ToString().Trim();
@@ -57,9 +57,9 @@ namespace PmsPlus
                     }
                     else
                     {
-                        //调用接口失败，错误信息为map
+                        //调用接口失败，错误信息为resultMsg
                         response.errcode = ErrorCodeConstant.READIDCARDERROR;
-                        response.errmsg = map;
+                        response.errmsg = resultMsg;
                     }
                 }
 

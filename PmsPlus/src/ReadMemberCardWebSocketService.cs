@@ -31,11 +31,11 @@ namespace PmsPlus
                 else
                 {
                     //调用读卡
-                    string map;
-                    // The returned string is the card number itself and is only used when map
+                    string resultMsg;
+                    // The returned string is the card number itself and is only used when resultMsg
                     // equals Success.
-                    string result = MemberCardInterface.ReadCard(out map);
-                    if (map.Equals(Success))
+                    string result = MemberCardInterface.ReadCard(out resultMsg);
+                    if (resultMsg.Equals(Success))
                     {
                         MemberCardInfo cardInfo = new MemberCardInfo();
                         cardInfo.cardNo = result;
@@ -43,9 +43,9 @@ namespace PmsPlus
                     }
                     else
                     {
-                        //调用接口失败，错误信息为map
+                        //调用接口失败，错误信息为resultMsg
                         response.errcode = ErrorCodeConstant.READMEMBERCARDERROR;
-                        response.errmsg = map;
+                        response.errmsg = resultMsg;
                     }
                 }
 

@@ -34,16 +34,16 @@ namespace  PmsPlus
             bool flag = false;//标记是否下载成功  
             long startPosition = 0;     // 上次下载的文件起始位置  
             FileStream writeStream;     // 写入本地文件流  
-            string upD;
+            string fileSize;
             try
             {
-                upD = GetInfo(url);
+                fileSize = GetInfo(url);
             }
             catch (WebException)
             {
-                upD = "无法检测";
+                fileSize = "无法检测";
             }
-            if (upD == "无法检测" || Convert.ToDouble(upD) <= 0)
+            if (fileSize == "无法检测" || Convert.ToDouble(fileSize) <= 0)
             {
                 message = "远程文件不存在";
                 MessageBoxZ.MessageBox(message);
@@ -113,9 +113,9 @@ namespace  PmsPlus
                 myRequest.MaximumAutomaticRedirections = 4;
                 myRequest.MaximumResponseHeadersLength = 4;
                 myRequest.Credentials = CredentialCache.DefaultCredentials;
-                HttpWebResponse myReponse = (HttpWebResponse)myRequest.GetResponse();
-                Length = myReponse.ContentLength;
-                myReponse.Close();
+                HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse();
+                Length = myResponse.ContentLength;
+                myResponse.Close();
                 info += (GetSize(Length));
             }
             else if (URL.ToLower().StartsWith("ftp://"))
@@ -123,11 +123,11 @@ namespace  PmsPlus
                 FtpWebRequest myRequest = (FtpWebRequest)WebRequest.Create(URL);
                 myRequest.Method = "SIZE";
                 myRequest.UseBinary = true;
-                FtpWebResponse myReponse = (FtpWebResponse)myRequest.GetResponse();
-                Stream myStream = myReponse.GetResponseStream();
-                Length = myReponse.ContentLength;
+                FtpWebResponse myResponse = (FtpWebResponse)myRequest.GetResponse();
+                Stream myStream = myResponse.GetResponseStream();
+                Length = myResponse.ContentLength;
                 myStream.Close();
-                myReponse.Close();
+                myResponse.Close();
                 info += (GetSize(Length));
             }
             else

@@ -46,17 +46,17 @@ namespace PmsPlus.mainService.server
         {
             var dllFilePath = Path.Combine(absolutePath, "KeKong", interfaceType, interfaceType + ".dll");
             var proxyObj = new ProxyObject();
-            var messagee = proxyObj.LoadAssembly(dllFilePath);
-            if (messagee != Success)
+            var message = proxyObj.LoadAssembly(dllFilePath);
+            if (message != Success)
             {
-                return new ResponseInfo(ErrorCodeConstant.FILENOTEXIST, messagee, "");
+                return new ResponseInfo(ErrorCodeConstant.FILENOTEXIST, message, "");
             }
             var objArray_Parameter = new object[]
             {
                data,""
             };
-            messagee = proxyObj.Invoke("DoAction", objArray_Parameter, "KeKongNamespace.KeKongInterFaceInvoke");
-            Trace.WriteLine(messagee);
+            message = proxyObj.Invoke("DoAction", objArray_Parameter, "KeKongNamespace.KeKongInterFaceInvoke");
+            Trace.WriteLine(message);
             ResetFPCR();
             return new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
         }
