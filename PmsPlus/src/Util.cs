@@ -90,7 +90,6 @@ namespace PmsPlus
         /// <returns></returns>
         public static string GetClientLocalIPv4Address()
         {
-            string localIP = string.Empty;
             try
             {
                 return Dns.Resolve(Dns.GetHostName()).AddressList[0].ToString();

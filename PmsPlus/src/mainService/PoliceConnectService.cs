@@ -15,7 +15,7 @@ namespace PmsPlus.mainService
         private string guestid = "";
         public override ResponseInfo OnTextFrame(string body)
         {
-            Hashtable hashtable = (Hashtable)Newtonsoft.Json.JsonConvert.DeserializeObject(body, typeof(Hashtable));
+            Hashtable hashtable = Newtonsoft.Json.JsonConvert.DeserializeObject<Hashtable>(body);
             var absolutePath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
             var interfaceType = hashtable["interfaceType"].ToString();
             var actionType = hashtable["actionType"].ToString();
@@ -46,7 +46,7 @@ namespace PmsPlus.mainService
         }
 
 
-        private new static void ResetFPCR()
+        private static void ResetFPCR()
         {
             _controlfp(0x9001F, 0xfffff);
         }

@@ -129,7 +129,7 @@ namespace PmsPlus.mainService.server
             return str;
         }
 
-        private new static void ResetFPCR()
+        private static void ResetFPCR()
         {
             _controlfp(0x9001F, 0xfffff);
         }

@@ -61,7 +61,7 @@ namespace PmsPlus.mainService.server
             return new ResponseInfo(ErrorCodeConstant.OKCODE, ErrorCodeConstant.OKMSG, "");
         }
 
-        private static new void ResetFPCR()
+        private static void ResetFPCR()
         {
             _controlfp(0x9001F, 0xfffff);
         }
