@@ -1,32 +1,15 @@
-using Fleck;
 using log4net;
-using Newtonsoft.Json;
-using PmsPlus.mainService;
 using System;
 using System.Text;
-using System.Windows;
-using System.Timers;
 using System.Diagnostics;
 using System.Management;
-
-using System.Threading;
 using System.Runtime.InteropServices;
-using System.Windows.Controls;
-using System.Security.Cryptography;
 using System.Net;
-
-
-using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
-
-
 using System.IO;
-
 using System.Security.Principal;
 using Ionic.Zip;
 using System.Reflection;
-using ICSharpCode.SharpZipLib.Zip;
 
 namespace PmsPlus
 {
