@@ -29,16 +29,27 @@ namespace Tests
             }
         }
 
-        static JObject WaitForRecord(string file, Func<JObject, bool> match)
+        static long Length(string file)
+        {
+            return File.Exists(file) ? new FileInfo(file).Length : 0;
+        }
+
+        // the stand-in appends in the listener's thread of this process, and Mono fails an append that meets
+        // an open read: the file is read only once it has grown past the length it had before the message
+        static JObject WaitForRecord(string file, long length, Func<JObject, bool> match)
         {
             for (int i = 0; i < 100; i++)
             {
-                if (File.Exists(file))
+                Thread.Sleep(100);
+                if (Length(file) <= length) continue;
+                try
                 {
                     var record = File.ReadAllLines(file).Select(JObject.Parse).FirstOrDefault(match);
                     if (record != null) return record;
                 }
-                Thread.Sleep(100);
+                catch (IOException)
+                {
+                }
             }
             return null;
         }
@@ -51,8 +62,10 @@ namespace Tests
                 string message = "{\"interfaceType\":\"StubPolice\",\"actionType\":\"CheckIn\",\"name\":\"张三\",\"certNo\":\"110101199005211234\",\"roomNo\":\"8201\"}";
                 Type encryption = Pmsplus.GetType("PmsPlus.Encryption");
                 string key = (string)encryption.GetField("Key").GetValue(null);
+                string records = Pms.Dir + "PoliceConnect/StubPolice/PoliceRecords.txt";
+                long length = Length(records);
                 Publish("", "ELRATRA_H", (string)encryption.GetMethod("AesEncrypt").Invoke(null, new object[] { message, key, 1 }));
-                var record = WaitForRecord(Pms.Dir + "PoliceConnect/StubPolice/PoliceRecords.txt", r => (string)r["guestinfo"]["roomNo"] == "8201");
+                var record = WaitForRecord(records, length, r => (string)r["guestinfo"]["roomNo"] == "8201");
                 Assert.NotNull(record);
                 Assert.Equal("CheckIn", (string)record["action"]);
                 Assert.Equal("张三", (string)record["guestinfo"]["name"]);
@@ -105,8 +118,10 @@ namespace Tests
                 // a listed system that is not there is answered as such
                 var answer = new ThirdProductService().OnTextFrame("{\"actionType\":\"checkIn\",\"order\":\"{\\\"roomNo\\\":\\\"8302\\\"}\"}");
                 Assert.Equal("40001", answer.errcode);
+                string records = Pms.Dir + "KeKong/StubKeKong/KeKongRecords.txt";
+                long length = Length(records);
                 Publish("amq.topic", "ROOMSTATE_H", "{\"actionType\":\"checkIn\",\"order\":\"{\\\"roomNo\\\":\\\"8301\\\"}\",\"otherParams\":\"{\\\"hotel\\\":\\\"H\\\"}\"}");
-                var record = WaitForRecord(Pms.Dir + "KeKong/StubKeKong/KeKongRecords.txt", r => (string)r["roomNo"] == "8301");
+                var record = WaitForRecord(records, length, r => (string)r["roomNo"] == "8301");
                 Assert.NotNull(record);
                 Assert.Equal("checkIn", (string)record["__actionType"]);
                 Assert.Equal("H", (string)record["hotel"]);
