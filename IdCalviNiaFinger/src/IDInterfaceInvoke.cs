@@ -81,7 +81,6 @@ namespace IdCalviNiaFinger
                             
                             table.Add("CertNo", wx.ReadLine());
                             table.Add("Photo", photo);
-                            wx.Close();
                             
                             ht = table;
                             // The close command is sent after the details and photo have been

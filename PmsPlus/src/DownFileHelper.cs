@@ -80,7 +80,6 @@ namespace  PmsPlus
                     contentSize = readStream.Read(btArray, 0, btArray.Length);//循环取流中数据到缓冲区      
                 }
                 writeStream.Close();//关闭文件流,释放资源      
-                readStream.Close();
                 flag = true;
             }
             catch (Exception err)
@@ -261,12 +260,10 @@ namespace  PmsPlus
                                     break;
                                 }
                             }
-                            streamWriter.Close();
                         }
 
                     }
                 }
-                s.Close();
                 return true;
             }
             catch (Exception ex)

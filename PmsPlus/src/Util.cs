@@ -32,7 +32,6 @@ namespace PmsPlus
             };
             using var zip = Ionic.Zip.ZipFile.Read(zipPath, options);
             zip.ExtractAll(destinationDirectoryName, overwrite ? Ionic.Zip.ExtractExistingFileAction.OverwriteSilently : Ionic.Zip.ExtractExistingFileAction.DoNotOverwrite);
-            zip.Dispose();
         }
         #endregion
         #region 删除文件夹下所有文件
